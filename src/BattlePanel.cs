@@ -157,9 +157,9 @@ public class BattlePanel : PanelBase
     public void RefreshHp(RoleType type, float hp, float maxhp)
     {
 
-        // Build roles feed the first bar and every other role type feeds the second. The text
+        // The player's castle (HERO) feeds the first bar and the enemy castle the second. The text
         // truncates to ints, so 99.7 of 200 shows as 99/200.
-        if (type == RoleType.Build)
+        if (type == RoleType.HERO)
         {
             hpslider01.value = hp / (float)maxhp;
             hptext01.text = (int)hp + "/" + (int)maxhp;
@@ -219,7 +219,7 @@ public class BattlePanel : PanelBase
         levelText.text = s;
     }
 
-    public void RefreshMp(int count,bool anim)
+    public void RefreshMp(int count,bool anim = false)
     {
         mpcountText.text = count + "";
         for (int i = 0; i < mplist.Count; i++)

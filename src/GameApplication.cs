@@ -151,7 +151,7 @@ public class GameApplication : MonoBehaviour {
                         break;
                     case BackType.BATTLE:
                     case BackType.BATTLEGIVEUP:
-                        if (BattleApplication.gamemode == GameMode.NORMAL)
+                        if (BattleApplication.gamemode == GameMode.LEVEL)
                         {
                             if (BattleApplication.currentlevel != null)
                             {

@@ -35,7 +35,7 @@ public class Monster : Role {
 		Init();
 
 		// Story mode scales hp, att and def by the level's multiplier.
-		if(Battle.GetInstance().mode == BattleMode.STORY)
+		if(Battle.GetInstance().mode == BattleMode.LEVEL)
 			MonsterLvAdd(BattleApplication.currentlevel.monsterlv);
 		this.transform.localScale = Vector3.one;
 		FacetoRight(false);

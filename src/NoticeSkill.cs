@@ -1,0 +1,72 @@
+using UnityEngine;
+using UnityEngine.UI;
+using GSDKUnityLib.Pay;
+
+/// <summary>
+/// The in-battle screen-clearing skill offer (pay item 8, "全屏轰炸"). The battle pauses while it
+/// is open, as with PausePanel; only a paid answer fires Battle.UseSkill.
+/// </summary>
+public class NoticeSkill : PanelBase
+{
+	private static NoticeSkill _instance = null;
+
+	public static NoticeSkill GetInstance()
+	{
+		if (_instance == null)
+		{
+			_instance = new NoticeSkill();
+		}
+		return _instance;
+	}
+
+	public void Init(Transform t)
+	{
+		transform = t;
+		t.FindChild("YesBtn").GetComponent<Button>().onClick.AddListener(ClickYes);
+		t.FindChild("NoBtn").GetComponent<Button>().onClick.AddListener(ClickNo);
+	}
+
+	/// <summary>
+	/// Battle asks again on every Down press, also while the offer is already open.
+	/// </summary>
+	public new void Show()
+	{
+		if (!transform.gameObject.activeSelf)
+		{
+			Show(true);
+		}
+	}
+
+	void ClickYes()
+	{
+		Show(false);
+		GSDKpay.GetInstance().CallPay(8, Paid);
+	}
+
+	void Paid(PayInfo info, PayResultInfo result)
+	{
+		Battle.GetInstance().UseSkill();
+	}
+
+	void ClickNo()
+	{
+		Show(false);
+	}
+
+	override public void Show(bool b)
+	{
+		base.Show(b);
+		if (b)
+		{
+			Time.timeScale = 0;
+			SoundManager.Pause();
+			UIControl.GetInstance().addUI(transform.gameObject);
+		}
+		else
+		{
+			Time.timeScale = 1;
+			SoundManager.Continue();
+			UIControl.GetInstance().closeUI(transform.gameObject);
+		}
+	}
+}
