@@ -51,7 +51,7 @@ namespace UnityEngine
 			return asset;
 		}
 
-		// One line per object: its path ("." the root), then components, Component.member=value settings, active=false.
+		// One line per object: its path ("." the root), then components, Component.member=value settings, active=false, blank=false.
 		static void ReadView(GameObject root, string[] lines)
 		{
 			List<(GameObject, string)> settings = new List<(GameObject, string)>();
@@ -66,6 +66,8 @@ namespace UnityEngine
 					int eq = word.IndexOf('=');
 					if (word.StartsWith("active="))
 						actives.Add((go, bool.Parse(word.Substring(7))));
+					else if (word.StartsWith("blank="))
+						go.blank = bool.Parse(word.Substring(6)); // blank=false: the view lists all it has, as a real prefab
 					else if (eq < 0)
 						Component(go, word);
 					else
