@@ -27,7 +27,12 @@ static class Program
 			switch (parts[0])
 			{
 			case "key":
-				Engine.PressKey(int.TryParse(arg, out int code) ? (KeyCode)code : Enum.Parse<KeyCode>(arg, true));
+				if (!Enum.TryParse(arg, true, out KeyCode key))
+				{
+					Console.WriteLine("unknown key: " + arg);
+					break;
+				}
+				Engine.PressKey(key);
 				Run(3);
 				break;
 			case "click":
@@ -106,10 +111,13 @@ static class Program
 	static void Print(Transform t, int depth, TVBtn focus)
 	{
 		Text text = t.GetComponents<Text>().FirstOrDefault();
+		InputField input = t.GetComponents<InputField>().FirstOrDefault();
 		Slider slider = t.GetComponents<Slider>().FirstOrDefault();
 		string line = new string(' ', depth * 2) + t.name;
 		if (text != null && !string.IsNullOrEmpty(text.text))
 			line += " \"" + text.text.Replace("\n", "\\n") + "\"";
+		if (input != null)
+			line += " [" + input.text + "]";
 		if (slider != null)
 			line += " [" + slider.value.ToString("0.00", System.Globalization.CultureInfo.InvariantCulture) + "]";
 		if (focus != null && focus.transform == t)
