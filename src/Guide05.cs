@@ -58,6 +58,8 @@ public class Guide05 : MonoBehaviour
                 GameManager.GetInstance().guiding = false;
                 GameObject.Destroy(this.gameObject);
                 //引导组5
+                // The remote cannot reach CastleUpdateBtn while the guide holds the focus, so the guide opens the panel it hands over to.
+                CastleUpPanel.GetInstance().Show(true);
                 UIControl.GetInstance().changeUIImmediatly(CastleUpPanel.GetInstance().transform.gameObject);
                 GameManager.GetInstance().GetReward(RewardType.Coin, 5000);
                 NoticeUI.GetInstance().Refresh("新手奖励领取成功!", RewardType.Coin, 5000);
