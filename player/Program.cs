@@ -96,7 +96,12 @@ static class Program
 		ControlUITV top = UIControl.controlList.Count > 0 && UIControl.controlList.Last() ? UIControl.controlList.Last().GetComponent<ControlUITV>() : null;
 		TVBtn focus = top != null ? top.nowBtn : null;
 		if (UIControl.GetInstance().transform != null && UIControl.GetInstance().transform.gameObject.activeInHierarchy)
+		{
 			Print(UIControl.GetInstance().transform, 0, focus);
+			// the world behind the UI: the roots that draw something (sprites, skeletons, particles)
+			Console.WriteLine("world: " + string.Join(", ", Engine.Roots().Where(r => r && r.activeInHierarchy && r.transform != UIControl.GetInstance().transform
+				&& (r.GetComponentsInChildren<Renderer>().Length > 0 || r.GetComponentsInChildren<ParticleSystem>().Length > 0)).Select(r => r.name)));
+		}
 		else
 			foreach (GameObject root in Engine.Roots())
 				if (root && root.activeInHierarchy && root.transform.GetComponents<Camera>().Length == 0)

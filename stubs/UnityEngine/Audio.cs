@@ -13,6 +13,17 @@ namespace UnityEngine
 		public float volume { get; set; } = 1f;
 		public bool loop { get; set; }
 		public bool isPlaying { get; private set; }
+		public bool playOnAwake { get; set; } = true;
+		bool shown;
+
+		// As the engine: a source that plays on awake starts its clip each time it becomes active and enabled.
+		internal override void Refresh()
+		{
+			bool now = enabled && gameObject.activeInHierarchy;
+			if (now && !shown && playOnAwake && clip != null)
+				Play();
+			shown = now;
+		}
 
 		public void Play() { isPlaying = true; }
 		public void PlayDelayed(float delay) { isPlaying = true; }

@@ -18,6 +18,9 @@ namespace UnityEngine
 		public Renderer renderer { get { return GetComponent<Renderer>(); } }
 		public ParticleSystem particleSystem { get { return GetComponent<ParticleSystem>(); } }
 
+		// The engine's own reaction to its object's active (and enabled) state changing: see MonoBehaviour, ParticleSystem, AudioSource.
+		internal virtual void Refresh() { }
+
 		public T GetComponent<T>()
 		{
 			return go.GetComponent<T>();
@@ -51,7 +54,7 @@ namespace UnityEngine
 				if (enabledState == value)
 					return;
 				enabledState = value;
-				(this as MonoBehaviour)?.Refresh();
+				Refresh();
 			}
 		}
 	}
@@ -62,7 +65,7 @@ namespace UnityEngine
 		internal bool awoken, started, on;   // on: OnEnable sent (active and enabled)
 
 		// Awake when first active, then OnEnable/OnDisable as "active and enabled" changes; deactivation stops coroutines.
-		internal void Refresh()
+		internal override void Refresh()
 		{
 			if (destroyed)
 				return;

@@ -116,11 +116,11 @@ namespace UnityEngine
 					child.gameObject.Collect(all, includeInactive);
 		}
 
-		// Sends Awake/OnEnable/OnDisable to the behaviours whose state changed under this object.
+		// Sends Awake/OnEnable/OnDisable to the behaviours whose state changed under this object; starts particles and sound that play on awake.
 		internal void RefreshTree()
 		{
 			foreach (Component c in components.ToArray())
-				(c as MonoBehaviour)?.Refresh();
+				c.Refresh();
 			foreach (Transform child in transform.children.ToArray())
 				if (child.gameObject.active)
 					child.gameObject.RefreshTree();

@@ -52,9 +52,10 @@ namespace UnityEngine
 	public sealed class ParticleSystem : Component
 	{
 		double playedAt;
-		bool playing;
+		bool playing, shown;
 		public float duration { get; set; } = 5f;
 		public bool loop { get; set; }
+		public bool playOnAwake { get; set; } = true;
 		public bool enableEmission { get; set; } = true;
 		// Playing from Play while its duration runs (until Stop when looping), in game time.
 		public bool isPlaying => playing && (loop || Time.now < playedAt + duration);
@@ -66,6 +67,15 @@ namespace UnityEngine
 				ps.playing = true;
 				ps.playedAt = Time.now;
 			}
+		}
+
+		// As the engine: a system that plays on awake starts each time its object becomes active.
+		internal override void Refresh()
+		{
+			bool now = gameObject.activeInHierarchy;
+			if (now && !shown && playOnAwake)
+				Play(false);
+			shown = now;
 		}
 
 		public void Stop(bool withChildren = true)
