@@ -20,6 +20,14 @@ public class HeroTests
 		return run;
 	}
 
+	// A run of the player; the game's code raised no exception on the way.
+	static string Play(PlayerRun run, string script)
+	{
+		string output = run.Play(script);
+		Assert.DoesNotContain("Exception", output);
+		return output;
+	}
+
 	static void Exec(PlayerRun run, string sql)
 	{
 		string db = Directory.GetFiles(run.Home, "savedata.db", SearchOption.AllDirectories)[0];
@@ -37,7 +45,7 @@ public class HeroTests
 	public void PubRerollsStaleOffersSellsAHeroOnceAndRefusesWhenCoinsAreShort()
 	{
 		using var run = Seeded($"INSERT INTO Pub VALUES(7,'{Ago(24 * 60)}',0)");
-		string output = run.Play(Menu + "key RightArrow\nkey Return\nwait 1\nshow\nkey Return\nkey Return\nwait 1\nshow\n"
+		string output = Play(run, Menu + "key RightArrow\nkey Return\nwait 1\nshow\nkey Return\nkey Return\nwait 1\nshow\n"
 			+ "key Return\nkey Return\nkey Return\nshow\nkey Return\nwait 1\n");
 		// the stale offer was replaced by 2 B, 2 A and 1 S offers, sorted by quality
 		string shop = output.Substring(output.IndexOf("> show")).Split("> key")[0];
@@ -61,7 +69,7 @@ public class HeroTests
 	{
 		using var run = Seeded("UPDATE Account SET Diamond=130");
 		// castle screen, heroes, the hero's icon, "go to training?" yes, star button, the hero; then again
-		string output = run.Play(Menu + "key RightArrow\nkey RightArrow\nkey Return\nkey RightArrow\nkey Return\nwait 1\nshow\n"
+		string output = Play(run, Menu + "key RightArrow\nkey RightArrow\nkey Return\nkey RightArrow\nkey Return\nwait 1\nshow\n"
 			+ "key Return\nkey Return\nwait 1\nkey RightArrow\nkey Return\nkey Return\nwait 1\nshow\nkey Return\nkey Return\nwait 1\nshow\n");
 		Assert.Contains("nameText \"剑士\"", output);
 		Assert.Contains("lvText \"等级1\"", output);
@@ -76,11 +84,11 @@ public class HeroTests
 	public void TrainingFinishesOnTheClockAndCanBeBoughtOut()
 	{
 		using var run = Seeded("UPDATE Account SET Diamond=40");
-		run.Play(Train + "key Return\nkey Return\nkey Return\nwait 1\n");
+		Play(run, Train + "key Return\nkey Return\nkey Return\nwait 1\n");
 		Assert.Equal(6L, run.Save("SELECT TargetLv FROM Train WHERE HeroID=1"));
 		// levels 1 to 6 take 15 minutes
 		Exec(run, $"UPDATE Train SET TrainTime='{Ago(16)}'");
-		string output = run.Play(Train + "key Return\nwait 1\nshow\nkey Return\nwait 1\nshow\n"
+		string output = Play(run, Train + "key Return\nwait 1\nshow\nkey Return\nwait 1\nshow\n"
 			+ "key Return\nkey Return\nkey Return\nwait 1\nkey LeftArrow\nkey Return\nwait 1\nshow\n");
 		Assert.Contains("time \"训练完成\"", output);
 		Assert.Contains("lvText \"等级1 → 6\"", output);
@@ -96,11 +104,11 @@ public class HeroTests
 	{
 		using var run = Seeded("UPDATE Account SET Coin=7000, Diamond=150; UPDATE Train SET Lv=3");
 		// 3 to 4 for 3000 coins, finished at once for 150 diamonds; then 4 to 5 for 4000 coins, on the clock
-		run.Play(Train + "key DownArrow\nkey Return\nkey Return\nkey Return\nwait 1\nkey Return\nkey Return\nwait 1\n");
+		Play(run, Train + "key DownArrow\nkey Return\nkey Return\nkey Return\nwait 1\nkey Return\nkey Return\nwait 1\n");
 		Assert.Equal(4L, run.Save("SELECT Lv FROM Train"));
 		Assert.Equal(0L, run.Save("SELECT Coin + Diamond FROM Account"));
 		Exec(run, $"UPDATE Train SET UpdateTime='{Ago(1)}'");
-		string output = run.Play(Train + "wait 1\nshow\nkey Return\nkey DownArrow\nkey Return\nkey Return\nwait 1\nshow\n");
+		string output = Play(run, Train + "wait 1\nshow\nkey Return\nkey DownArrow\nkey Return\nkey Return\nwait 1\nshow\n");
 		Assert.Contains("训练场升级成功", output);
 		Assert.Equal(5L, run.Save("SELECT Lv FROM Train"));
 		Assert.Equal("0", run.Save("SELECT UpdateTime FROM Train"));
