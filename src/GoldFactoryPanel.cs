@@ -157,6 +157,9 @@ public class GoldFactoryPanel : PanelBase
     public void overNow()
     {
         isonuplv = false;
+        GameManager.GetInstance().savedata.coinfactorysave.uplvtime = "0";
+        GameManager.GetInstance().UpdateCoinFactorySave(GameManager.GetInstance().savedata.coinfactorysave);
+        GameManager.GetInstance().RefreshTopRank(GameManager.GetInstance().savedata.account.toprank + 1);
         NoticeUI.GetInstance().Refresh("升级完成~");
         UpdateUi();
         UpLvGoldFactoryPanel.GetInstance().refreshStat(false);

@@ -189,6 +189,8 @@ public class UpLvGoldFactoryPanel : PanelBase
             if (GameManager.GetInstance().IsMoneyEnough(2, uplvinfo.price, true))
             {
                 //updata
+                GameManager.GetInstance().savedata.coinfactorysave.uplvtime = DateTime.Now.AddMinutes(uplvinfo.needtime).ToString();
+                GameManager.GetInstance().UpdateCoinFactorySave(GameManager.GetInstance().savedata.coinfactorysave);
                 GoldFactoryPanel.GetInstance().UpateData();
             }
         }
