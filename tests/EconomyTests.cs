@@ -40,6 +40,8 @@ public class EconomyTests
 		Assert.Equal("2,2,10", string.Join(",", new[] { 1, 2, 3 }.Select(i => run.Save("SELECT Lv FROM Castle WHERE ID=" + i))));
 		Assert.Equal(4500L, run.Save("SELECT Coin FROM Account"));
 		Assert.Contains("已满级", o);
+		// the first stage's battle: the castle has level 2's HP
+		Assert.Contains("\"1200/1200\"", run.Play(Menu + "key Return\nkey Return\nkey Return\nkey DownArrow\nkey Return\nwait 5\nshow\n"));
 	}
 
 	[Fact]
@@ -92,7 +94,7 @@ public class EconomyTests
 		// empty field; a wrong code; a good one twice; a diamond code (each answer waited for, its notice closed)
 		string o = run.Play(Menu + "key DownArrow\nkey RightArrow\nkey RightArrow\nkey RightArrow\nkey Return\nkey DownArrow\nkey Return\nwait 1\n" +
 			input + "NOPE\nkey Return\nwait 1\nkey Return\n" + input + "COIN20000\nkey Return\nwait 1\nkey Return\nkey Return\nwait 1\nshow\nkey Return\n" +
-			input + "DIAMOND100\nkey Return\nwait 1\nshow\n", ("http_proxy", server.Url));
+			input + "DIAMOND100\nkey Return\nwait 1\nshow\n", ("http_proxy", server.Url), ("no_proxy", ""));
 		Assert.Contains("礼包码不正确", o);
 		Assert.Contains("成功领取100个钻石", o);
 		Assert.Equal(4, Count(o, "/api/activecode?"));
