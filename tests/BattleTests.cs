@@ -154,3 +154,76 @@ public class BattleTests
 		Assert.Equal("1,3", run.Save("SELECT Rank FROM Account"));
 	}
 }
+
+// The rules the battles rest on, in-process, on the game's data.
+public class BattleRuleTests
+{
+	static readonly GameManager gm = GameManager.GetInstance();
+
+	static BattleRuleTests()
+	{
+		if (gm.localdata.levels.Count == 0)
+			gm.InitLocalDB();
+	}
+
+	static bool View(string path) => File.Exists(Path.Combine(AppContext.BaseDirectory, "Resources", path + ".txt"));
+
+	// Waves run from the head of the list, each in free call slots (one on level 1); every role and team has its view.
+	[Fact]
+	public void DataCarriesEveryBattle()
+	{
+		foreach (LevelInfo level in gm.localdata.levels)
+		{
+			var waves = level.timemonsterlist;
+			Assert.True(waves.Zip(waves.Skip(1), (a, b) => a.time <= b.time).All(x => x), "waves out of order in level " + level.id);
+			Assert.All(waves, w => Assert.InRange(w.count, 1, level.id == 1 ? 1 : 5));
+			Assert.All(waves.Select(w => w.monsterid).Concat(level.fixedmonster.Select(f => f.monster)), id => Assert.True(View("role/monster_" + id), "monster " + id));
+			Assert.True(View("role/team0" + level.teammonster), "team of level " + level.id);
+		}
+		foreach (RoleInfo hero in gm.localdata.heros)
+			for (int star = 1; star <= 3; star++)
+				Assert.True(View("role/hero0" + hero.id + "-" + star) && hero.callnum[star - 1] <= 3, "hero " + hero.id + "-" + star);
+		Assert.All(gm.localdata.heros.Concat(gm.localdata.monsters).Select(r => r.weapon).Where(w => w != "0"), w => Assert.True(View("weapon/" + w), w));
+		Assert.True(View("Weapon/pao01"));
+		Assert.All(gm.localdata.ais, ai => Assert.All(ai.teamlist, id => Assert.NotNull(gm.GetHeroInfo(id))));
+	}
+
+	// A hero targets the nearest monster ahead in its lane; one behind or out of the lane only when it is a boss.
+	[Fact]
+	public void TargetIsNearestAheadInLaneOrBoss()
+	{
+		Battle battle = Battle.GetInstance();
+		battle.rolelist.Clear();
+		Role Add(RoleType type, float x, float y, bool boss = false)
+		{
+			Role r = new GameObject().AddComponent<Role>();
+			r.type = type;
+			r.info = new RoleInfo { boss = boss };
+			r.transform.position = new Vector3(x, y, 0);
+			battle.rolelist.Add(r);
+			return r;
+		}
+		Role hero = Add(RoleType.HERO, 0, 0);
+		Add(RoleType.MONSTER, -0.5f, 0);
+		Add(RoleType.MONSTER, 0.5f, 1);
+		Role far = Add(RoleType.MONSTER, 3, 0.5f);
+		Assert.Same(far, battle.GetTargetRole(hero));
+		Role near = Add(RoleType.MONSTER, 2, -0.5f);
+		Assert.Same(near, battle.GetTargetRole(hero));
+		Role boss = Add(RoleType.MONSTER, -1, 1.5f, true);
+		Assert.Same(boss, battle.GetTargetRole(hero));
+		battle.rolelist.Clear();
+	}
+
+	// The arena opponent has the player's rank (above rank 3 maybe one more); past the table, the top rank.
+	[Theory]
+	[InlineData(1, 1, 1)]
+	[InlineData(3, 3, 3)]
+	[InlineData(5, 5, 6)]
+	[InlineData(17, 16, 16)]
+	public void OpponentOfThePlayersRank(int rank, int min, int max)
+	{
+		gm.savedata.account.rank = rank;
+		Assert.InRange(gm.GetAIByRank().rank, min, max);
+	}
+}
