@@ -12,7 +12,7 @@ namespace UnityEngine
 {
 	public sealed class Resources
 	{
-		static readonly Dictionary<string, Object> loaded = new Dictionary<string, Object>();
+		static readonly Dictionary<string, Object> loaded = new Dictionary<string, Object>(StringComparer.OrdinalIgnoreCase);
 		static readonly Dictionary<string, Type> componentTypes = new Dictionary<string, Type>();
 
 		public static Object Load(string path)
@@ -32,11 +32,14 @@ namespace UnityEngine
 		static Object Build(string path)
 		{
 			string name = path.Substring(path.LastIndexOf('/') + 1);
-			string file = Path.Combine(AppContext.BaseDirectory, "Resources", path + ".txt");
-			if (!File.Exists(file) && path.StartsWith("Sound/"))
+			// paths are not case-sensitive, as the engine's are not
+			string dir = Path.Combine(AppContext.BaseDirectory, "Resources");
+			string file = Directory.Exists(dir) ? Directory.EnumerateFiles(dir, "*.txt", SearchOption.AllDirectories)
+				.FirstOrDefault(f => string.Equals(Path.GetRelativePath(dir, f), path + ".txt", StringComparison.OrdinalIgnoreCase)) : null;
+			if (file == null && path.StartsWith("Sound/"))
 				return Blank(typeof(AudioClip), name);
 			GameObject root = new GameObject(name, false) { blank = true };
-			if (File.Exists(file))
+			if (file != null)
 				ReadView(root, File.ReadAllLines(file));
 			return root;
 		}
