@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
-using Microsoft.Data.Sqlite;
 using UnityEngine;
 using Xunit;
 
@@ -14,41 +13,14 @@ public class BattleTests
 	const string Level1 = Menu + "click UI(Clone)/MainPanel/LevelBtn\nkey Return\nkey Return\nkey DownArrow\nkey Return\n";
 	const string Strong = "UPDATE Hero SET Lv=100,Star=3;";
 
-	// A player past his first start and the guides, his save then changed by sql.
-	static PlayerRun Seeded(string sql)
-	{
-		PlayerRun run = new PlayerRun();
-		Play(run, Menu);
-		Seed(run, "UPDATE Account SET NickName='Tester',Lead='3,1,1';" + sql);
-		return run;
-	}
-
-	static void Seed(PlayerRun run, string sql)
-	{
-		string db = Directory.GetFiles(run.Home, "savedata.db", SearchOption.AllDirectories)[0];
-		using SqliteConnection c = new SqliteConnection("Data Source=" + db + ";Pooling=False");
-		c.Open();
-		using SqliteCommand cmd = c.CreateCommand();
-		cmd.CommandText = sql;
-		cmd.ExecuteNonQuery();
-	}
-
-	// The player's output, free of exceptions (a role without its view throws every frame).
-	static string Play(PlayerRun run, string script)
-	{
-		string output = run.Play(script);
-		Assert.DoesNotContain("Exception", output);
-		return output;
-	}
-
 	// The screens the script showed, in order.
 	static string[] Shows(string output) => output.Split("> show\n").Skip(1).ToArray();
 
 	[Fact]
 	public void LevelMapRefusesLockedAndTeamNeedsAHero()
 	{
-		using PlayerRun run = Seeded("UPDATE Account SET Team='0,0,0,0'");
-		string[] s = Shows(Play(run, Menu + "click UI(Clone)/MainPanel/LevelBtn\nkey RightArrow\nkey Return\nshow\nkey Return\n"
+		using PlayerRun run = PlayerRun.Seasoned("UPDATE Account SET Team='0,0,0,0'");
+		string[] s = Shows(run.Play(Menu + "click UI(Clone)/MainPanel/LevelBtn\nkey RightArrow\nkey Return\nshow\nkey Return\n"
 			+ "key LeftArrow\nkey Return\nkey RightArrow\nkey Return\nkey DownArrow\nkey Return\nshow\n"
 			+ "key Return\nkey UpArrow\nkey Return\nkey Return\nkey RightArrow\nkey Return\nkey Return\nshow\n"
 			+ "key LeftArrow\nkey DownArrow\nkey Return\nwait 5\nshow\n"));
@@ -63,8 +35,8 @@ public class BattleTests
 	[Fact]
 	public void LevelWonKeepsItsBestStars()
 	{
-		using PlayerRun run = Seeded(Strong + "UPDATE Castle SET Lv=10");
-		string[] s = Shows(Play(run, Level1 + "wait 5\nkey UpArrow\nwait 40\nshow\nkey RightArrow\nkey Return\nwait 6\nshow\n"));
+		using PlayerRun run = PlayerRun.Seasoned(Strong + "UPDATE Castle SET Lv=10");
+		string[] s = Shows(run.Play(Level1 + "wait 5\nkey UpArrow\nwait 40\nshow\nkey RightArrow\nkey Return\nwait 6\nshow\n"));
 		Assert.Contains("WinPanel", s[0]);
 		Assert.Equal(2, Regex.Matches(s[0], " gou\n").Count);
 		Assert.Contains("\"0/400\"", s[0]);
@@ -72,7 +44,7 @@ public class BattleTests
 		Assert.Contains("name \"1-1\"", s[1]);
 		Assert.Equal(3L, run.Save("SELECT Star FROM Level WHERE ID=1"));
 		// Won after a minute: the time mission fails, two stars, the three are kept.
-		s = Shows(Play(run, Level1 + "wait 75\nkey UpArrow\nwait 60\nshow\n"));
+		s = Shows(run.Play(Level1 + "wait 75\nkey UpArrow\nwait 60\nshow\n"));
 		Assert.Contains("WinPanel", s[0]);
 		Assert.Single(Regex.Matches(s[0], " gou\n"));
 		Assert.Equal(3L, run.Save("SELECT Star FROM Level WHERE ID=1"));
@@ -81,8 +53,8 @@ public class BattleTests
 	[Fact]
 	public void LevelLostByTimeOffersThePub()
 	{
-		using PlayerRun run = Seeded("UPDATE Castle SET Lv=10");
-		string[] s = Shows(Play(run, Level1 + "wait 200\nshow\nkey Return\nwait 6\nshow\n"));
+		using PlayerRun run = PlayerRun.Seasoned("UPDATE Castle SET Lv=10");
+		string[] s = Shows(run.Play(Level1 + "wait 200\nshow\nkey Return\nwait 6\nshow\n"));
 		Assert.Contains("LosePanel", s[0]);
 		Assert.Contains("time \"0:00\"", s[0]);
 		Assert.DoesNotContain("value \"0/", s[0]);
@@ -93,8 +65,8 @@ public class BattleTests
 	[Fact]
 	public void SkillPromptOnlyInBattleAndUnpaidUsesNoSkill()
 	{
-		using PlayerRun run = Seeded("");
-		string output = Play(run, Level1 + "wait 6\nkey DownArrow\nshow\nwait 10\nkey DownArrow\nshow\nkey Return\nwait 2\nshow\n");
+		using PlayerRun run = PlayerRun.Seasoned();
+		string output = run.Play(Level1 + "wait 6\nkey DownArrow\nshow\nwait 10\nkey DownArrow\nshow\nkey Return\nwait 2\nshow\n");
 		string[] s = Shows(output);
 		Assert.Contains("starttime \"布阵阶段", s[0]);
 		Assert.DoesNotContain("NoticeSkill", s[0]);
@@ -107,8 +79,8 @@ public class BattleTests
 	[Fact]
 	public void PauseContinueAgainAndBack()
 	{
-		using PlayerRun run = Seeded("");
-		string[] s = Shows(Play(run, Level1 + "wait 15\nkey Escape\nshow\nwait 5\nshow\nkey Escape\nwait 2\nshow\n"
+		using PlayerRun run = PlayerRun.Seasoned();
+		string[] s = Shows(run.Play(Level1 + "wait 15\nkey Escape\nshow\nwait 5\nshow\nkey Escape\nwait 2\nshow\n"
 			+ "key Escape\nkey Return\nwait 5\nshow\nkey Escape\nkey RightArrow\nkey Return\nwait 5\nshow\n"));
 		string Time(string screen) => Regex.Match(screen, "\n    time \"(.*)\"").Groups[1].Value;
 		Assert.Contains("PausePanel", s[1]);
@@ -124,9 +96,9 @@ public class BattleTests
 	public void RobUnlocksOncePaysTheAIsCoinsFiveADay()
 	{
 		// Levels 1-9 won; AI 18 (大壮) pays 400.
-		using PlayerRun run = Seeded(Strong + "UPDATE Account SET Team='1,0,0,0',RobAI=18;"
+		using PlayerRun run = PlayerRun.Seasoned(Strong + "UPDATE Account SET Team='1,0,0,0',RobAI=18;"
 			+ "INSERT INTO Level VALUES(1,3),(2,3),(3,3),(4,3),(5,3),(6,3),(7,3),(8,3),(9,3)");
-		string output = Play(run, Menu + "click UI(Clone)/MainPanel/RobBtn\nshow\nkey Return\n"
+		string output = run.Play(Menu + "click UI(Clone)/MainPanel/RobBtn\nshow\nkey Return\n"
 			+ "click UI(Clone)/MainPanel/LevelBtn\nkey Return\nkey RightArrow\nkey RightArrow\nkey RightArrow\nkey RightArrow\nkey DownArrow\n"
 			+ "key Return\nkey DownArrow\nkey Return\nwait 5\nkey UpArrow\nwait 40\nkey RightArrow\nkey Return\nwait 6\nshow\nkey Return\n"
 			+ "click UI(Clone)/MainPanel/RobBtn\nshow\nkey Return\nkey DownArrow\nkey Return\nwait 5\nkey UpArrow\nwait 40\nshow\nkey Return\nwait 6\nshow\n");
@@ -139,15 +111,15 @@ public class BattleTests
 		Assert.Contains("\"今日挑战次数:4/5\"", s[4]);
 		Assert.Single(Regex.Matches(output, "打劫模式已解锁"));
 		Assert.Equal(1400L, run.Save("SELECT Coin FROM Account"));
-		Seed(run, "UPDATE Account SET RobCount=0");
-		Assert.Contains("\"今日挑战次数已用完\"", Play(run, Menu + "click UI(Clone)/MainPanel/RobBtn\nkey Return\nshow\n"));
+		run.Save("UPDATE Account SET RobCount=0");
+		Assert.Contains("\"今日挑战次数已用完\"", run.Play(Menu + "click UI(Clone)/MainPanel/RobBtn\nkey Return\nshow\n"));
 	}
 
 	[Fact]
 	public void ArenaWinAddsARankStarAndLossRemovesOne()
 	{
-		using PlayerRun run = Seeded(Strong + "UPDATE Account SET Team='1,0,0,0',Rank='1,3'");
-		string[] s = Shows(Play(run, Menu + "click UI(Clone)/MainPanel/ArenaBtn\nkey RightArrow\nkey Return\nshow\nkey Escape\n"
+		using PlayerRun run = PlayerRun.Seasoned(Strong + "UPDATE Account SET Team='1,0,0,0',Rank='1,3'");
+		string[] s = Shows(run.Play(Menu + "click UI(Clone)/MainPanel/ArenaBtn\nkey RightArrow\nkey Return\nshow\nkey Escape\n"
 			+ "key RightArrow\nkey Return\nshow\nkey Escape\nkey LeftArrow\nkey LeftArrow\nkey Return\nkey DownArrow\nkey Return\nwait 3\nshow\n"
 			+ "wait 5\nkey UpArrow\nwait 60\nkey Return\nwait 6\nshow\n"));
 		Assert.Matches("rank01\\s+list\\s+1\\s+text \"1\"\\s+name \"铁壁\"", s[0]);
@@ -157,22 +129,17 @@ public class BattleTests
 		Assert.Contains("rank \"列兵\"", s[3]);
 		Assert.Equal("2,0", run.Save("SELECT Rank FROM Account"));
 		// A weak team that summons nobody loses.
-		Seed(run, "UPDATE Hero SET Lv=1,Star=1");
-		Play(run, Menu + "click UI(Clone)/MainPanel/ArenaBtn\nkey Return\nkey DownArrow\nkey Return\nwait 200\nkey Return\nwait 6\n");
+		run.Save("UPDATE Hero SET Lv=1,Star=1");
+		run.Play(Menu + "click UI(Clone)/MainPanel/ArenaBtn\nkey Return\nkey DownArrow\nkey Return\nwait 200\nkey Return\nwait 6\n");
 		Assert.Equal("1,3", run.Save("SELECT Rank FROM Account"));
 	}
 }
 
 // The rules the battles rest on, in-process, on the game's data.
+[Collection("engine")]
 public class BattleRuleTests
 {
-	static readonly GameManager gm = GameManager.GetInstance();
-
-	static BattleRuleTests()
-	{
-		if (gm.localdata.levels.Count == 0)
-			gm.InitLocalDB();
-	}
+	static readonly GameManager gm = PlayerRun.Game;
 
 	static bool View(string path) => File.Exists(Path.Combine(AppContext.BaseDirectory, "Resources", path + ".txt"));
 
@@ -192,7 +159,7 @@ public class BattleRuleTests
 			for (int star = 1; star <= 3; star++)
 				Assert.True(View("role/hero0" + hero.id + "-" + star) && hero.callnum[star - 1] <= 3, "hero " + hero.id + "-" + star);
 		Assert.All(gm.localdata.heros.Concat(gm.localdata.monsters).Select(r => r.weapon).Where(w => w != "0"), w => Assert.True(View("weapon/" + w), w));
-		Assert.True(View("Weapon/pao01"));
+		Assert.True(View("weapon/pao01"));
 		Assert.All(gm.localdata.ais, ai => Assert.All(ai.teamlist, id => Assert.NotNull(gm.GetHeroInfo(id))));
 	}
 

@@ -6,7 +6,6 @@ using System.Net;
 using System.Net.Sockets;
 using System.Text.RegularExpressions;
 using System.Threading;
-using Microsoft.Data.Sqlite;
 using Xunit;
 
 // Castle, gold factory, shop, gift box, gift codes and chapter chests, played from the main menu with the remote.
@@ -14,26 +13,12 @@ public class EconomyTests
 {
 	const string Menu = "key Return\nwait 8\n";
 
-	// A player past the guides: a first short run makes the save, then the guides are marked seen and sql seeds the rest.
-	static PlayerRun Start(string sql)
-	{
-		var run = new PlayerRun();
-		run.Play(Menu);
-		string db = Directory.GetFiles(run.Home, "savedata.db", SearchOption.AllDirectories)[0];
-		using var c = new SqliteConnection("Data Source=" + db + ";Pooling=False");
-		c.Open();
-		using var cmd = c.CreateCommand();
-		cmd.CommandText = "UPDATE Account SET Lead='3,1,1', NickName='Tester'; " + sql;
-		cmd.ExecuteNonQuery();
-		return run;
-	}
-
 	static int Count(string text, string part) => Regex.Matches(text, Regex.Escape(part)).Count;
 
 	[Fact]
 	public void CastleRaisesHpDefenceAndAttackByPriceUpToTheLastLevel()
 	{
-		using var run = Start("UPDATE Account SET Coin=10000; UPDATE Castle SET Lv=9 WHERE ID=3;");
+		using var run = PlayerRun.Seasoned("UPDATE Account SET Coin=10000; UPDATE Castle SET Lv=9 WHERE ID=3;");
 		// castle, its upgrade screen: HP (500), defence (500), attack 9 to 10 (4500), attack once more
 		string o = run.Play(Menu + "key RightArrow\nkey RightArrow\nkey Return\nkey Return\n" +
 			"key Return\nkey Return\nkey RightArrow\nkey Return\nkey Return\nkey RightArrow\nkey Return\nkey Return\nkey Return\n");
@@ -47,7 +32,7 @@ public class EconomyTests
 	[Fact]
 	public void FactorySavesWhileAwayUpToItsMaximumAndItsUpgradeFinishesEarly()
 	{
-		using var run = Start("UPDATE Account SET Coin=0, Diamond=100; UPDATE CoinFactory SET CoinSavings=0, LastTimeOnline='2020-01-01 10:00:00';");
+		using var run = PlayerRun.Seasoned("UPDATE Account SET Coin=0, Diamond=100; UPDATE CoinFactory SET CoinSavings=0, LastTimeOnline='2020-01-01 10:00:00';");
 		// harvest, close the notice, upgrade (50 diamonds), finish it at once (20 diamonds)
 		run.Play(Menu + "key RightArrow\nkey RightArrow\nkey RightArrow\nkey RightArrow\nkey Return\n" +
 			"key Return\nkey Return\nkey RightArrow\nkey Return\nkey Return\nkey Return\n");
@@ -60,7 +45,7 @@ public class EconomyTests
 	[Fact]
 	public void ShopPurchaseIsRefusedUnpaidAndItsOrderIsRecheckedUntilDropped()
 	{
-		using var run = Start("UPDATE Account SET Coin=0, Diamond=0;");
+		using var run = PlayerRun.Seasoned("UPDATE Account SET Coin=0, Diamond=0;");
 		var channel = ("GSDK_CHANNEL", "tclTV");
 		// castle upgrade short of coins: yes to the offered pack; then the shop and its re-check button once
 		string o = run.Play(Menu + "key RightArrow\nkey RightArrow\nkey Return\nkey Return\nkey Return\nkey Return\nkey Escape\n" +
@@ -79,7 +64,7 @@ public class EconomyTests
 	[Fact]
 	public void GiftBoxBoughtWithDiamondsGivesAHeroOrCoins()
 	{
-		using var run = Start("UPDATE Account SET Coin=0, Diamond=500;");
+		using var run = PlayerRun.Seasoned("UPDATE Account SET Coin=0, Diamond=500;");
 		run.Play(Menu + "key S\nkey Return\nwait 2\nkey Return\n");
 		Assert.Contains((long)run.Save("SELECT Diamond FROM Account"), new[] { 300L, 400L });
 		Assert.True((long)run.Save("SELECT COUNT(*) FROM Hero") == 2 ^ (long)run.Save("SELECT Coin FROM Account") >= 50000);
@@ -89,7 +74,7 @@ public class EconomyTests
 	public void GiftCodeIsRedeemedOncePerAccount()
 	{
 		using var server = GameServer();
-		using var run = Start("UPDATE Account SET Coin=0, Diamond=0;");
+		using var run = PlayerRun.Seasoned("UPDATE Account SET Coin=0, Diamond=0;");
 		string input = "type UI(Clone)/MainPanel/InitPanel/GiftCodePanel/main/Input ";
 		// empty field; a wrong code; a good one twice; a diamond code (each answer waited for, its notice closed)
 		string o = run.Play(Menu + "key DownArrow\nkey RightArrow\nkey RightArrow\nkey RightArrow\nkey Return\nkey DownArrow\nkey Return\nwait 1\n" +
@@ -106,7 +91,7 @@ public class EconomyTests
 	public void ChapterChestsOpenAtTheirStarsOnce()
 	{
 		// 30 stars in chapter 1 (stages 1 to 10, three stars each)
-		using var run = Start("UPDATE Account SET Coin=0, Diamond=0; WITH RECURSIVE n(i) AS (SELECT 1 UNION ALL SELECT i+1 FROM n WHERE i<10) INSERT INTO Level SELECT i, 3 FROM n;");
+		using var run = PlayerRun.Seasoned("UPDATE Account SET Coin=0, Diamond=0; WITH RECURSIVE n(i) AS (SELECT 1 UNION ALL SELECT i+1 FROM n WHERE i<10) INSERT INTO Level SELECT i, 3 FROM n;");
 		// chapter 1's chest: the first (10 stars), the second (30), the third (60, refused), the first again
 		run.Play(Menu + "key Return\nkey LeftArrow\nkey DownArrow\nkey Return\nkey Return\nkey Return\nkey RightArrow\nkey Return\nkey Return\n" +
 			"key RightArrow\nkey Return\nkey Return\nkey LeftArrow\nkey LeftArrow\nkey Return\n");

@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using Microsoft.Data.Sqlite;
 using Xunit;
 
 // The five guides of a new player, each run with OK presses from its first step to its end.
@@ -15,13 +14,7 @@ public class GuideTests
 	{
 		var run = new PlayerRun();
 		run.Play(Start);
-		string db = System.IO.Directory.GetFiles(run.Home, "savedata.db", System.IO.SearchOption.AllDirectories)[0];
-		using var c = new SqliteConnection("Data Source=" + db + ";Pooling=False");
-		c.Open();
-		using var cmd = c.CreateCommand();
-		cmd.CommandText = "UPDATE Account SET NickName='Tester', Lead=$lead";
-		cmd.Parameters.AddWithValue("$lead", lead);
-		cmd.ExecuteNonQuery();
+		run.Save("UPDATE Account SET NickName='Tester', Lead=$v", lead);
 		return run;
 	}
 

@@ -1,8 +1,6 @@
 using System;
-using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
-using Microsoft.Data.Sqlite;
 using Xunit;
 
 // Issue 6: hire heroes in the pub, raise their stars, train them and upgrade the training ground.
@@ -11,41 +9,14 @@ public class HeroTests
 	const string Menu = "key Return\nwait 8\n";
 	const string Train = Menu + "click UI(Clone)/MainPanel/TrainBtn\n";
 
-	// A player past the guides: a first short run makes the save, then the test seeds it.
-	static PlayerRun Seeded(string sql)
-	{
-		var run = new PlayerRun();
-		run.Play("key Return\nwait 5\n");
-		Exec(run, "UPDATE Account SET Lead='3,1,1', NickName='T';" + sql);
-		return run;
-	}
-
-	// A run of the player; the game's code raised no exception on the way.
-	static string Play(PlayerRun run, string script)
-	{
-		string output = run.Play(script);
-		Assert.DoesNotContain("Exception", output);
-		return output;
-	}
-
-	static void Exec(PlayerRun run, string sql)
-	{
-		string db = Directory.GetFiles(run.Home, "savedata.db", SearchOption.AllDirectories)[0];
-		using var c = new SqliteConnection("Data Source=" + db + ";Pooling=False");
-		c.Open();
-		using var cmd = c.CreateCommand();
-		cmd.CommandText = sql;
-		cmd.ExecuteNonQuery();
-	}
-
 	// The save's times are written as the game writes them (DateTime.ToString()).
 	static string Ago(double minutes) => DateTime.Now.AddMinutes(-minutes).ToString();
 
 	[Fact]
 	public void PubRerollsStaleOffersSellsAHeroOnceAndRefusesWhenCoinsAreShort()
 	{
-		using var run = Seeded($"INSERT INTO Pub VALUES(7,'{Ago(24 * 60)}',0)");
-		string output = Play(run, Menu + "key RightArrow\nkey Return\nwait 1\nshow\nkey Return\nkey Return\nwait 1\nshow\n"
+		using var run = PlayerRun.Seasoned($"INSERT INTO Pub VALUES(7,'{Ago(24 * 60)}',0)");
+		string output = run.Play(Menu + "key RightArrow\nkey Return\nwait 1\nshow\nkey Return\nkey Return\nwait 1\nshow\n"
 			+ "key Return\nkey Return\nkey Return\nshow\nkey Return\nwait 1\n");
 		// the stale offer was replaced by 2 B, 2 A and 1 S offers, sorted by quality
 		string shop = output.Substring(output.IndexOf("> show")).Split("> key")[0];
@@ -67,9 +38,9 @@ public class HeroTests
 	[Fact]
 	public void HeroListLeadsToTheTrainerWhereAStarIsRaisedForDiamonds()
 	{
-		using var run = Seeded("UPDATE Account SET Diamond=130");
+		using var run = PlayerRun.Seasoned("UPDATE Account SET Diamond=130");
 		// castle screen, heroes, the hero's icon, "go to training?" yes, star button, the hero; then again
-		string output = Play(run, Menu + "key RightArrow\nkey RightArrow\nkey Return\nkey RightArrow\nkey Return\nwait 1\nshow\n"
+		string output = run.Play(Menu + "key RightArrow\nkey RightArrow\nkey Return\nkey RightArrow\nkey Return\nwait 1\nshow\n"
 			+ "key Return\nkey Return\nwait 1\nkey RightArrow\nkey Return\nkey Return\nwait 1\nshow\nkey Return\nkey Return\nwait 1\nshow\n");
 		Assert.Contains("nameText \"剑士\"", output);
 		Assert.Contains("lvText \"等级1\"", output);
@@ -83,12 +54,12 @@ public class HeroTests
 	[Fact]
 	public void TrainingFinishesOnTheClockAndCanBeBoughtOut()
 	{
-		using var run = Seeded("UPDATE Account SET Diamond=40");
-		Play(run, Train + "key Return\nkey Return\nkey Return\nwait 1\n");
+		using var run = PlayerRun.Seasoned("UPDATE Account SET Diamond=40");
+		run.Play(Train + "key Return\nkey Return\nkey Return\nwait 1\n");
 		Assert.Equal(6L, run.Save("SELECT TargetLv FROM Train WHERE HeroID=1"));
 		// levels 1 to 6 take 15 minutes
-		Exec(run, $"UPDATE Train SET TrainTime='{Ago(16)}'");
-		string output = Play(run, Train + "key Return\nwait 1\nshow\nkey Return\nwait 1\nshow\n"
+		run.Save("UPDATE Train SET TrainTime=$v", Ago(16));
+		string output = run.Play(Train + "key Return\nwait 1\nshow\nkey Return\nwait 1\nshow\n"
 			+ "key Return\nkey Return\nkey Return\nwait 1\nkey LeftArrow\nkey Return\nwait 1\nshow\n");
 		Assert.Contains("time \"训练完成\"", output);
 		Assert.Contains("lvText \"等级1 → 6\"", output);
@@ -102,13 +73,13 @@ public class HeroTests
 	[Fact]
 	public void GroundUpgradesFinishEarlyForDiamondsOrOnTheClockUpToTheTopLevel()
 	{
-		using var run = Seeded("UPDATE Account SET Coin=7000, Diamond=150; UPDATE Train SET Lv=3");
+		using var run = PlayerRun.Seasoned("UPDATE Account SET Coin=7000, Diamond=150; UPDATE Train SET Lv=3");
 		// 3 to 4 for 3000 coins, finished at once for 150 diamonds; then 4 to 5 for 4000 coins, on the clock
-		Play(run, Train + "key DownArrow\nkey Return\nkey Return\nkey Return\nwait 1\nkey Return\nkey Return\nwait 1\n");
+		run.Play(Train + "key DownArrow\nkey Return\nkey Return\nkey Return\nwait 1\nkey Return\nkey Return\nwait 1\n");
 		Assert.Equal(4L, run.Save("SELECT Lv FROM Train"));
 		Assert.Equal(0L, run.Save("SELECT Coin + Diamond FROM Account"));
-		Exec(run, $"UPDATE Train SET UpdateTime='{Ago(1)}'");
-		string output = Play(run, Train + "wait 1\nshow\nkey Return\nkey DownArrow\nkey Return\nkey Return\nwait 1\nshow\n");
+		run.Save("UPDATE Train SET UpdateTime=$v", Ago(1));
+		string output = run.Play(Train + "wait 1\nshow\nkey Return\nkey DownArrow\nkey Return\nkey Return\nwait 1\nshow\n");
 		Assert.Contains("训练场升级成功", output);
 		Assert.Equal(5L, run.Save("SELECT Lv FROM Train"));
 		Assert.Equal("0", run.Save("SELECT UpdateTime FROM Train"));
@@ -117,25 +88,18 @@ public class HeroTests
 		Assert.Contains("note \"英雄等级上限 100\"", shown);
 		Assert.DoesNotContain(" UpdateBtn", shown);
 	}
+}
 
-	// The rules under training, read from the game's tables by GameManager.Init (its save in a folder of its own).
-	static GameManager Data()
-	{
-		lock (typeof(GameManager))
-		{
-			if (GameManager.persistendatapath == string.Empty)
-				GameManager.persistendatapath = Directory.CreateTempSubdirectory("herodata").FullName;
-			GameManager.GetInstance().Init();
-		}
-		return GameManager.GetInstance();
-	}
-
+// The rules under training, on the game's tables.
+[Collection("engine")]
+public class HeroRuleTests
+{
 	[Theory]
 	[InlineData(1, 6, 4.5f, 3)]
 	[InlineData(1, 6, 100, 6)]
 	public void LevelReachedFollowsTheMinutesSpent(int lv, int target, float minutes, int reached)
 	{
-		Assert.Equal(reached, Data().GetHeroLvByTime(lv, target, minutes));
+		Assert.Equal(reached, PlayerRun.Game.GetHeroLvByTime(lv, target, minutes));
 	}
 
 	[Theory]
@@ -144,6 +108,6 @@ public class HeroTests
 	[InlineData(Quality.S, 1, 240)]
 	public void StarPriceGoesByQualityAndStar(Quality quality, int star, int price)
 	{
-		Assert.Equal(price, GameManager.GetInstance().GetUpdateStarPrice(quality, star));
+		Assert.Equal(price, PlayerRun.Game.GetUpdateStarPrice(quality, star));
 	}
 }

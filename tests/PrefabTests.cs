@@ -1,7 +1,5 @@
-using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
-using Microsoft.Data.Sqlite;
 using UnityEngine;
 using Xunit;
 
@@ -10,23 +8,10 @@ public class PrefabTests
 {
 	const string ToLevel1 = "key Return\nwait 8\nkey Return\nwait 1\nkey Return\nwait 1\nkey Return\nwait 1\nclick UI(Clone)/MainPanel/InitPanel/PreparePanel/StartBtn\nwait 11\n";
 
-	// A player past the name screen and the guides.
-	static PlayerRun Seasoned()
-	{
-		PlayerRun run = new PlayerRun();
-		run.Play("key Return\nwait 8\n");
-		using var c = new SqliteConnection("Data Source=" + Directory.GetFiles(run.Home, "savedata.db", SearchOption.AllDirectories)[0] + ";Pooling=False");
-		c.Open();
-		using var cmd = c.CreateCommand();
-		cmd.CommandText = "UPDATE Account SET Lead='3,1,1', NickName='Tester'";
-		cmd.ExecuteNonQuery();
-		return run;
-	}
-
 	[Fact]
 	public void LevelBattleLeavesNoEffectDamageNumberOrDeadRolesHpBar()
 	{
-		using PlayerRun run = Seasoned();
+		using PlayerRun run = PlayerRun.Seasoned();
 		string[] shows = run.Play(ToLevel1 + "key Return\nwait 0.5\nshow\nkey UpArrow\nwait 25\nshow\nwait 60\nshow\n").Split("> show");
 		Assert.Contains("init01(Clone)", shows[1]);
 		Assert.Contains("Damage(Clone) \"-", shows[2]);
@@ -38,7 +23,7 @@ public class PrefabTests
 	[Fact]
 	public void MainMenuShowsTheChannelAndTheShopItsPrices()
 	{
-		using PlayerRun run = Seasoned();
+		using PlayerRun run = PlayerRun.Seasoned();
 		string output = run.Play("key Return\nwait 8\nkey RightArrow\nkey RightArrow\nkey Return\nwait 1\nkey RightArrow\nkey RightArrow\nkey Return\nwait 1\nshow\n", ("GSDK_CHANNEL", "someTV"));
 		Assert.Contains("channel \"someTV1.0.0\"", output);
 		Assert.Equal(new[] { "5元", "10元", "20元", "5元", "10元", "20元" }, Regex.Matches(output, "price \"(.*)\"").Select(m => m.Groups[1].Value));
@@ -55,9 +40,6 @@ public class PrefabTests
 }
 
 // The music and the paid skill: nothing on the screen shows them, so the game runs in-process, alone.
-[CollectionDefinition("engine", DisableParallelization = true)]
-public class EngineCollection { }
-
 [Collection("engine")]
 public class PrefabEngineTests
 {
@@ -70,7 +52,7 @@ public class PrefabEngineTests
 	// From the start screen to the main menu, then into level 1 as its team screen starts it.
 	static AudioSource StartToBattle(out string mainMusic)
 	{
-		GameManager.persistendatapath = Directory.CreateTempSubdirectory().FullName;
+		GameManager gm = PlayerRun.Game;
 		Engine.SceneBuilder = Scenes.Build;
 		Engine.LoadScene("start");
 		Run(0.1f);
@@ -78,7 +60,7 @@ public class PrefabEngineTests
 		Run(8);
 		AudioSource music = Engine.Roots().Last(r => r.name == "Audio(Clone)").GetComponent<AudioSource>();
 		mainMusic = music.isPlaying ? music.clip.name : null;
-		BattleApplication.currentlevel = GameManager.GetInstance().GetLevelInfo(1);
+		BattleApplication.currentlevel = gm.GetLevelInfo(1);
 		UIControl.GetInstance().GotoBattle();
 		Run(0.1f);
 		Assert.False(music.isPlaying);

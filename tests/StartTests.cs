@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
-using Microsoft.Data.Sqlite;
 using Xunit;
 
 // Issue 3: the start, the loading screen, the name screen, the main menu's screens by the remote, the day's login reset, quitting.
@@ -13,28 +12,6 @@ public class StartTests
 	const string Ok = "key RightArrow\nkey Return\n";
 
 	static string[] Shows(string output) => output.Split("> show").Skip(1).ToArray();
-
-	static object Db(string file, string sql, object v = null)
-	{
-		using var c = new SqliteConnection("Data Source=" + file + ";Pooling=False");
-		c.Open();
-		using var cmd = c.CreateCommand();
-		cmd.CommandText = sql;
-		cmd.Parameters.AddWithValue("$v", v ?? DBNull.Value);
-		return cmd.ExecuteScalar();
-	}
-
-	static void Seed(PlayerRun run, string sql, object v = null) =>
-		Db(Directory.GetFiles(run.Home, "savedata.db", SearchOption.AllDirectories)[0], sql, v);
-
-	// A named player past the guides, on the plain main menu from his next start.
-	static PlayerRun MenuPlayer(string set = "")
-	{
-		var run = new PlayerRun();
-		run.Play(Start + NameInput + "阿福\n" + Ok);
-		Seed(run, "UPDATE Account SET Lead='3,1,1'" + set);
-		return run;
-	}
 
 	[Fact]
 	public void NewPlayerLoadsNamesHimselfAndComesBackToTheGuide()
@@ -52,7 +29,7 @@ public class StartTests
 		string again = run.Play(Start + "show\n");
 		Assert.Contains("Guide01(Clone)", again);
 		Assert.DoesNotContain("NamePanel", again);
-		Seed(run, "UPDATE Account SET Lead='3,1,1'");
+		run.Save("UPDATE Account SET Lead='3,1,1'");
 		string menu = Shows(run.Play(Start + "show\n"))[0];
 		Assert.Contains("LevelBtn <focus>", menu);
 		Assert.Contains("name \"阿福\"", menu);
@@ -83,16 +60,16 @@ public class StartTests
 	[Fact]
 	public void LoadingToBattleShowsATip()
 	{
-		using var run = MenuPlayer();
+		using var run = PlayerRun.Seasoned();
 		string output = run.Play(Start + "key Return\nkey Return\nkey Return\nclick UI(Clone)/MainPanel/InitPanel/PreparePanel/StartBtn\nshow\n");
 		string tip = Regex.Match(output, "Loading\n  Slider.*\n  Text \"(.+)\"").Groups[1].Value;
-		Assert.Equal(1L, Db(Path.Combine(AppContext.BaseDirectory, "StreamingAssets", "data.db"), "SELECT count(*) FROM Tips WHERE Tip=$v", tip));
+		Assert.Equal(1L, run.Save("ATTACH '" + Path.Combine(AppContext.BaseDirectory, "StreamingAssets", "data.db") + "' AS d; SELECT count(*) FROM d.Tips WHERE Tip=$v", tip));
 	}
 
 	[Fact]
 	public void EachMainMenuScreenOpensByRemoteAndClosesWithBack()
 	{
-		using var run = MenuPlayer();
+		using var run = PlayerRun.Seasoned();
 		(string move, string btn, string screen)[] walk = {
 			("", "LevelBtn", "LevelPanel"), ("DownArrow", "ArenaBtn", "ArenaPanel"), ("RightArrow", "RobBtn", "Text \"尚未解锁\""),
 			("RightArrow", "GiftBtn", "GiftPanel"), ("RightArrow", "GiftCodeBtn", "GiftCodePanel"), ("UpArrow", "TrainBtn", "TrainPanel"),
@@ -104,7 +81,7 @@ public class StartTests
 			Assert.Contains(walk[i].btn + " <focus>", s[2 * i + 1]);
 			Assert.DoesNotContain(walk[i].screen, s[2 * i + 1]);
 		}
-		Seed(run, "UPDATE Account SET UnlockRob=1");
+		run.Save("UPDATE Account SET UnlockRob=1");
 		string[] rob = Shows(run.Play(Start + "key DownArrow\nkey RightArrow\nkey Return\nshow\nkey Escape\nshow\n"));
 		Assert.Contains("RobPanel", rob[0]);
 		Assert.Contains("RobBtn <focus>", rob[1]);
@@ -114,7 +91,7 @@ public class StartTests
 	[Fact]
 	public void PopupStacksOverAScreenAndCoinsRefresh()
 	{
-		using var run = MenuPlayer();
+		using var run = PlayerRun.Seasoned();
 		string[] s = Shows(run.Play(Start + "key RightArrow\nkey RightArrow\nkey RightArrow\nkey RightArrow\nkey Return\nkey Return\nshow\nkey Escape\nshow\n"));
 		Assert.Contains("GoldFactoryPanel", s[0]);
 		Assert.Contains("YesBtn <focus>", s[0]);
@@ -132,7 +109,7 @@ public class StartTests
 	{
 		using var run = new PlayerRun();
 		run.Play(Start);
-		Seed(run, "UPDATE Account SET RobCount=2, RobAI=1, LoginDate=$v", DateTime.Now.AddDays(-daysAgo).ToString());
+		run.Save("UPDATE Account SET RobCount=2, RobAI=1, LoginDate=$v", DateTime.Now.AddDays(-daysAgo).ToString());
 		run.Play(Start);
 		Assert.Equal(robCount, run.Save("SELECT RobCount FROM Account"));
 		long ai = (long)run.Save("SELECT RobAI FROM Account");
