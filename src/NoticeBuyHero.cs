@@ -5,7 +5,7 @@ using UnityEngine.UI;
 /// "Hero hired" notice after buying in the pub: the new hero (level 1, star 1), its name and
 /// quality. The pub has already played the cue.
 /// </summary>
-public class NoticeBuyHero : PanelBase
+public class NoticeBuyHero : NoticePanel
 {
 	private GameObject heroObj;
 	private static NoticeBuyHero _instance = null;
@@ -19,17 +19,6 @@ public class NoticeBuyHero : PanelBase
 		return _instance;
 	}
 
-	public void Init(Transform t)
-	{
-		transform = t;
-		t.FindChild("YesBtn").GetComponent<Button>().onClick.AddListener(ClickYes);
-	}
-
-	void ClickYes()
-	{
-		Show(false);
-	}
-
 	public void Refresh(int heroid)
 	{
 		Show(true);
@@ -39,18 +28,5 @@ public class NoticeBuyHero : PanelBase
 		Image di = transform.FindChild("quality").GetComponent<Image>();
 		di.sprite = GameManager.GetInstance().GetSprite("UI/heroquality/" + info.quality.ToString());
 		di.SetNativeSize();
-	}
-
-	override public void Show(bool b)
-	{
-		base.Show(b);
-		if (b)
-		{
-			UIControl.GetInstance().addUI(transform.gameObject);
-		}
-		else
-		{
-			UIControl.GetInstance().closeUI(transform.gameObject);
-		}
 	}
 }

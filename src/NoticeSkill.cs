@@ -6,7 +6,7 @@ using GSDKUnityLib.Pay;
 /// The in-battle screen-clearing skill offer (pay item 8, "全屏轰炸"). The battle pauses while it
 /// is open, as with PausePanel; only a paid answer fires Battle.UseSkill.
 /// </summary>
-public class NoticeSkill : PanelBase
+public class NoticeSkill : NoticePanel
 {
 	private static NoticeSkill _instance = null;
 
@@ -19,10 +19,9 @@ public class NoticeSkill : PanelBase
 		return _instance;
 	}
 
-	public void Init(Transform t)
+	public override void Init(Transform t)
 	{
-		transform = t;
-		t.FindChild("YesBtn").GetComponent<Button>().onClick.AddListener(ClickYes);
+		base.Init(t);
 		t.FindChild("NoBtn").GetComponent<Button>().onClick.AddListener(ClickNo);
 	}
 
@@ -37,7 +36,7 @@ public class NoticeSkill : PanelBase
 		}
 	}
 
-	void ClickYes()
+	protected override void ClickYes()
 	{
 		Show(false);
 		GSDKpay.GetInstance().CallPay(8, Paid);
@@ -56,17 +55,14 @@ public class NoticeSkill : PanelBase
 	override public void Show(bool b)
 	{
 		base.Show(b);
+		Time.timeScale = b ? 0 : 1;
 		if (b)
 		{
-			Time.timeScale = 0;
 			SoundManager.Pause();
-			UIControl.GetInstance().addUI(transform.gameObject);
 		}
 		else
 		{
-			Time.timeScale = 1;
 			SoundManager.Continue();
-			UIControl.GetInstance().closeUI(transform.gameObject);
 		}
 	}
 }

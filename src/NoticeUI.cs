@@ -6,7 +6,7 @@ using System;
 /// The game's one general popup: a message, a yes/no question, or a reward. It stacks over the
 /// screen with addUI and gives the focus back with closeUI.
 /// </summary>
-public class NoticeUI : PanelBase
+public class NoticeUI : NoticePanel
 {
 	static NoticeUI _instance;
 	public static NoticeUI GetInstance()
@@ -22,10 +22,9 @@ public class NoticeUI : PanelBase
 	Action<object> yesObjAction;
 	object yesArg;
 
-	public void Init(Transform t)
+	public override void Init(Transform t)
 	{
-		transform = t;
-		t.FindChild("YesBtn").GetComponent<Button>().onClick.AddListener(ClickYes);
+		base.Init(t);
 		t.FindChild("NoBtn").GetComponent<Button>().onClick.AddListener(ClickNo);
 	}
 
@@ -90,7 +89,7 @@ public class NoticeUI : PanelBase
 	/// <summary>
 	/// Closes first, so an answer that opens another notice finds this one free.
 	/// </summary>
-	void ClickYes()
+	protected override void ClickYes()
 	{
 		Action act = yesAction;
 		Action<object> objact = yesObjAction;
@@ -109,18 +108,5 @@ public class NoticeUI : PanelBase
 	void ClickNo()
 	{
 		Show(false);
-	}
-
-	public override void Show(bool b)
-	{
-		base.Show(b);
-		if (b)
-		{
-			UIControl.GetInstance().addUI(transform.gameObject);
-		}
-		else
-		{
-			UIControl.GetInstance().closeUI(transform.gameObject);
-		}
 	}
 }

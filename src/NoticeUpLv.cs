@@ -5,7 +5,7 @@ using UnityEngine.UI;
 /// "Hero levelled up" notice after training: the hero's model, quality and old -> new level and
 /// stats. The hero save already holds the new level.
 /// </summary>
-public class NoticeUpLv : PanelBase
+public class NoticeUpLv : NoticePanel
 {
 	private GameObject heroObj;
 	private static NoticeUpLv _instance = null;
@@ -17,17 +17,6 @@ public class NoticeUpLv : PanelBase
 			_instance = new NoticeUpLv();
 		}
 		return _instance;
-	}
-
-	public void Init(Transform t)
-	{
-		transform = t;
-		t.FindChild("YesBtn").GetComponent<Button>().onClick.AddListener(ClickYes);
-	}
-
-	void ClickYes()
-	{
-		Show(false);
 	}
 
 	public void Refresh(int heroid, int oldlv)
@@ -83,12 +72,10 @@ public class NoticeUpLv : PanelBase
 		{
 			SoundManager.Pause();
 			SoundManager.PlaySound("starup");
-			UIControl.GetInstance().addUI(transform.gameObject);
 		}
 		else
 		{
 			SoundManager.Continue();
-			UIControl.GetInstance().closeUI(transform.gameObject);
 		}
 	}
 }
