@@ -2095,7 +2095,7 @@ public class GameManager
 				q.Release();
 				q = new SQLiteQuery(db, "UPDATE CoinFactory Set CoinSavings=(?),LastTimeOnline=(?)");
 				q.Bind(save.coinsavings);
-				q.Bind(DateTime.Now.ToString());
+				q.Bind(save.lasttimeonline = DateTime.Now.ToString());
 				q.Step();
 			}
 			q.Release();
@@ -2127,7 +2127,7 @@ public class GameManager
 				q.Release();
 				q = new SQLiteQuery(db, "UPDATE CoinFactory Set CoinSavings=(?),LastTimeOnline=(?)");
 				q.Bind(save.coinsavings);
-				q.Bind(DateTime.Now.ToString());
+				q.Bind(save.lasttimeonline = DateTime.Now.ToString());
 				q.Step();
 			}
 			q.Release();

@@ -40,6 +40,9 @@ public class EconomyTests
 		Assert.Equal(30L, run.Save("SELECT Diamond FROM Account"));
 		Assert.Equal(2L, run.Save("SELECT TopRank FROM Account"));
 		Assert.Equal("0", run.Save("SELECT UpLvTime FROM CoinFactory"));
+		// the next start pays only the minute since the last payout, not the years before it again
+		run.Play(Menu + "key RightArrow\nkey RightArrow\nkey RightArrow\nkey RightArrow\nkey Return\n");
+		Assert.InRange((long)run.Save("SELECT CoinSavings FROM CoinFactory"), 1L, 10L);
 	}
 
 	[Fact]
