@@ -32,7 +32,7 @@ public class ControlUITV : MonoBehaviour
 	/// <summary>
 	/// The XInit button if it can take the focus, else the first one that can.
 	/// </summary>
-	TVBtn FirstBtn()
+	public TVBtn FirstBtn()
 	{
 		if (CanChoose(XInit))
 		{

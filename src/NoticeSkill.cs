@@ -9,6 +9,7 @@ using GSDKUnityLib.Pay;
 public class NoticeSkill : NoticePanel
 {
 	private static NoticeSkill _instance = null;
+	private bool madePause;
 
 	public static NoticeSkill GetInstance()
 	{
@@ -55,6 +56,15 @@ public class NoticeSkill : NoticePanel
 	override public void Show(bool b)
 	{
 		base.Show(b);
+		// a pause it did not make (the pause menu's) stays when the offer closes
+		if (b)
+		{
+			madePause = Time.timeScale != 0;
+		}
+		if (!madePause)
+		{
+			return;
+		}
 		Time.timeScale = b ? 0 : 1;
 		if (b)
 		{

@@ -189,13 +189,19 @@ public class UIControl : PanelBase
 	/// <summary>
 	/// Escape: clicks the back button of the top object (its direct children and its ControlUITV
 	/// buttons), else of the panels holding it (sub-panels close through their panel's button).
-	/// The main menu itself has none: quitting is the start screen's job.
+	/// The main menu itself has none: quitting is the start screen's job. A panel that has hidden
+	/// all its buttons is busy (the arena's opponent search) and is left alone.
 	/// </summary>
 	void Back(GameObject top)
 	{
 		ControlUITV ctrl = top.GetComponent<ControlUITV>();
 		for (Transform t = top.transform; t && t != transform && t != MainPanel.GetInstance().transform; t = t.parent)
 		{
+			ControlUITV panel = t.GetComponent<ControlUITV>();
+			if (t != top.transform && panel && panel.buttons.Length > 0 && panel.FirstBtn() == null)
+			{
+				return;
+			}
 			for (int n = 0; n < backNames.Length; n++)
 			{
 				Transform b = Child(t, backNames[n]);

@@ -80,16 +80,19 @@ public class BattleTests
 	public void PauseContinueAgainAndBack()
 	{
 		using PlayerRun run = PlayerRun.Seasoned();
-		string[] s = Shows(run.Play(Level1 + "wait 15\nkey Escape\nshow\nwait 5\nshow\nkey Escape\nwait 2\nshow\n"
+		// pause; the skill offer opened and closed over it keeps it
+		string[] s = Shows(run.Play(Level1 + "wait 15\nkey Escape\nshow\nwait 5\nshow\nkey DownArrow\nkey Escape\nwait 5\nshow\nkey Escape\nwait 2\nshow\n"
 			+ "key Escape\nkey Return\nwait 5\nshow\nkey Escape\nkey RightArrow\nkey Return\nwait 5\nshow\n"));
 		string Time(string screen) => Regex.Match(screen, "\n    time \"(.*)\"").Groups[1].Value;
 		Assert.Contains("PausePanel", s[1]);
 		Assert.Equal(Time(s[0]), Time(s[1]));
-		Assert.DoesNotContain("PausePanel", s[2]);
-		Assert.NotEqual(Time(s[1]), Time(s[2]));
-		Assert.Contains("starttime \"布阵阶段", s[3]);
-		Assert.Contains("LevelPanel", s[4]);
-		Assert.Contains("name \"1-1\"", s[4]);
+		Assert.Contains("PausePanel", s[2]);
+		Assert.Equal(Time(s[0]), Time(s[2]));
+		Assert.DoesNotContain("PausePanel", s[3]);
+		Assert.NotEqual(Time(s[2]), Time(s[3]));
+		Assert.Contains("starttime \"布阵阶段", s[4]);
+		Assert.Contains("LevelPanel", s[5]);
+		Assert.Contains("name \"1-1\"", s[5]);
 	}
 
 	[Fact]
@@ -128,9 +131,9 @@ public class BattleTests
 		Assert.Matches("name \"(大壮|豆豆)\"", s[2]);
 		Assert.Contains("rank \"列兵\"", s[3]);
 		Assert.Equal("2,0", run.Save("SELECT Rank FROM Account"));
-		// A weak team that summons nobody loses.
+		// A weak team that summons nobody loses; Escape during the opponent search leaves it alone.
 		run.Save("UPDATE Hero SET Lv=1,Star=1");
-		run.Play(Menu + "click UI(Clone)/MainPanel/ArenaBtn\nkey Return\nkey DownArrow\nkey Return\nwait 200\nkey Return\nwait 6\n");
+		run.Play(Menu + "click UI(Clone)/MainPanel/ArenaBtn\nkey Return\nkey DownArrow\nkey Return\nkey Escape\nwait 200\nkey Return\nwait 6\n");
 		Assert.Equal("1,3", run.Save("SELECT Rank FROM Account"));
 	}
 }
