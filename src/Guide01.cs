@@ -61,14 +61,20 @@ public class Guide01 : MonoBehaviour
     /// </summary>
     private void OnClickBtn4()
     {
-        LevelPanel.GetInstance().ChooseBigLevel(1);
+        if (currenttalk == null || currenttalk.over)
+        {
+            LevelPanel.GetInstance().ChooseBigLevel(1);
+        }
     }
     /// <summary>
     /// 点击关卡按钮
     /// </summary>
     private void OnClickBtn5()
     {
-        LevelPanel.GetInstance().ChooseSmallLevel(1);
+        if (currenttalk == null || currenttalk.over)
+        {
+            LevelPanel.GetInstance().ChooseSmallLevel(1);
+        }
     }
     /// <summary>
     /// 点击进入战斗按钮

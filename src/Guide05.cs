@@ -58,9 +58,10 @@ public class Guide05 : MonoBehaviour
                 GameManager.GetInstance().guiding = false;
                 GameObject.Destroy(this.gameObject);
                 //引导组5
-                // The remote cannot reach CastleUpdateBtn while the guide holds the focus, so the guide opens the panel it hands over to.
+                // The remote cannot reach CastleUpdateBtn while the guide holds the focus, so the guide opens the panel it hands over to,
+                // above the castle screen it started on: back leaves the one, then the other.
+                UIControl.GetInstance().changeUIImmediatly(CastlePanel.GetInstance().transform.gameObject);
                 CastleUpPanel.GetInstance().Show(true);
-                UIControl.GetInstance().changeUIImmediatly(CastleUpPanel.GetInstance().transform.gameObject);
                 GameManager.GetInstance().GetReward(RewardType.Coin, 5000);
                 NoticeUI.GetInstance().Refresh("新手奖励领取成功!", RewardType.Coin, 5000);
                 return;

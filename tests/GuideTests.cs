@@ -22,9 +22,11 @@ public class GuideTests
 	public void Guide1NamesThePlayerAndWinsTheFirstBattle()
 	{
 		using var run = new PlayerRun();
-		// name, steps 1-6 (the 6th starts level 1), steps 7-8 in the battle, heroes called, the battle's 3 minutes run out
+		// name, steps 1-6 (the 6th starts level 1; OK at 4 and 5 while their text types does nothing), steps 7-8 in the battle,
+		// heroes called, the battle's 3 minutes run out
+		string early = "key Return\n" + Presses(1);
 		string output = run.Play(Start + "type UI(Clone)/MainPanel/NamePanel/InputField Tester\nkey RightArrow\nkey Return\nwait 2\n"
-			+ Presses(6) + "wait 6\n" + Presses(2) + "wait 10\n" + Presses(5) + "wait 170\nshow\nkey Escape\nwait 8\nshow\n");
+			+ Presses(2) + early + early + Presses(2) + "wait 6\n" + Presses(2) + "wait 10\n" + Presses(5) + "wait 170\nshow\nkey Escape\nwait 8\nshow\n");
 		Assert.Equal("1,0,0", run.Save("SELECT Lead FROM Account"));
 		Assert.Equal("Tester", run.Save("SELECT NickName FROM Account"));
 		Assert.Matches("WinPanel|LosePanel", output); // the guide needs the battle to end, won or lost
@@ -60,19 +62,21 @@ public class GuideTests
 	}
 
 	[Theory]
-	[InlineData("3,0,0", 4, 3, "3,1,0", 1000)]
-	[InlineData("3,1,0", 2, 4, "3,1,1", 6000)] // the 4th press closes the reward notice
-	public void Guides4And5RunWhenTheirScreenFirstOpens(string lead, int rights, int presses, string after, long coin)
+	[InlineData("3,0,0", 4, 3, "3,1,0", 1000, "GoldFactoryPanel")]
+	[InlineData("3,1,0", 2, 4, "3,1,1", 6000, "CastlePanel")] // the 4th press closes the reward notice
+	public void Guides4And5RunWhenTheirScreenFirstOpens(string lead, int rights, int presses, string after, long coin, string screen)
 	{
 		using var run = Seeded(lead);
 		string open = Start + string.Concat(Enumerable.Repeat("key RightArrow\n", rights)) + "key Return\nwait 2\n";
 		string guide = rights == 4 ? "Guide04(Clone)" : "Guide05(Clone)";
-		string output = run.Play(open + "show\n" + Presses(presses) + "show\n");
-		Assert.Contains(guide, output);
-		// the guide is gone and hands the remote's focus to its screen
-		string end = output.Substring(output.LastIndexOf("scene:", StringComparison.Ordinal));
-		Assert.DoesNotContain(guide, end);
-		Assert.Contains("<focus>", end);
+		string[] s = run.Play(open + "show\n" + Presses(presses) + "show\nkey Escape\nkey Escape\nshow\n").Split("> show\n");
+		Assert.Contains(guide, s[1]);
+		// the guide is gone and hands the remote's focus to its screen; back leads through it to the menu
+		Assert.DoesNotContain(guide, s[2]);
+		Assert.Contains("<focus>", s[2]);
+		Assert.Contains(screen, s[2]);
+		Assert.DoesNotContain(screen, s[3]);
+		Assert.Matches("\n    \\w+Btn <focus>", s[3]);
 		Assert.Equal(after, run.Save("SELECT Lead FROM Account"));
 		Assert.Equal(coin, run.Save("SELECT Coin FROM Account"));
 		Assert.DoesNotContain(guide, run.Play(open + "show\n"));
