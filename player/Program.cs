@@ -111,6 +111,10 @@ static class Program
 			foreach (GameObject root in Engine.Roots())
 				if (root && root.activeInHierarchy && root.transform.GetComponents<Camera>().Length == 0)
 					Print(root.transform, 0, focus);
+		// the music: SoundManager's source, once the main scene has made it
+		AudioSource music = Engine.Roots().Where(r => r && r.GetComponents<SoundManager>().Length > 0).Select(r => r.GetComponents<AudioSource>().FirstOrDefault()).FirstOrDefault();
+		if (music != null)
+			Console.WriteLine("music: " + music.clip.name + " " + Engine.AudioState(music));
 	}
 
 	static void Print(Transform t, int depth, TVBtn focus)

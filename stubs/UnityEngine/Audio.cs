@@ -25,10 +25,12 @@ namespace UnityEngine
 			shown = now;
 		}
 
-		public void Play() { isPlaying = true; }
-		public void PlayDelayed(float delay) { isPlaying = true; }
-		public void Stop() { isPlaying = false; }
-		public void Pause() { isPlaying = false; }
+		internal bool paused;
+
+		public void Play() { isPlaying = true; paused = false; }
+		public void PlayDelayed(float delay) { Play(); }
+		public void Stop() { isPlaying = paused = false; }
+		public void Pause() { paused |= isPlaying; isPlaying = false; }
 
 		// As the engine does: a new "One shot audio" object plays the clip and goes when it ends;
 		// a blank clip lasts no time, so it goes at the end of this frame.

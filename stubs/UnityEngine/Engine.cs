@@ -53,6 +53,12 @@ namespace UnityEngine
 				MarkBlank(child.gameObject);
 		}
 
+		// What a source does now, as the start shows it: playing, paused or stopped.
+		public static string AudioState(AudioSource source)
+		{
+			return source.isPlaying ? "playing" : source.paused ? "paused" : "stopped";
+		}
+
 		public static List<GameObject> Roots()
 		{
 			return objects.Where(o => !o.destroyed && o.transform.parent == null).ToList();
