@@ -61,6 +61,7 @@ public class UIControl : PanelBase
 	public void addUI(GameObject go)
 	{
 		ApplyChange();
+		Cover(go);
 		bool enter = !controlList.Remove(go);
 		controlList.Add(go);
 		Focus(go, enter);
@@ -97,6 +98,7 @@ public class UIControl : PanelBase
 	public void changeUIImmediatly(GameObject go)
 	{
 		nextUI = null;
+		Cover(go);
 		bool enter = !controlList.Contains(go);
 		controlList.Clear();
 		controlList.Add(go);
@@ -113,6 +115,20 @@ public class UIControl : PanelBase
 			changeUIImmediatly(nextUI);
 		}
 		nextUI = null;
+	}
+
+	/// <summary>
+	/// The top's focused button gives up its highlight while go takes the focus; Focus shows it
+	/// again when its panel is back on top.
+	/// </summary>
+	void Cover(GameObject go)
+	{
+		GameObject top = controlList.Count > 0 ? controlList[controlList.Count - 1] : null;
+		ControlUITV ctrl = top && top != go ? top.GetComponent<ControlUITV>() : null;
+		if (ctrl && ctrl.nowBtn)
+		{
+			ctrl.nowBtn.Choose(false);
+		}
 	}
 
 	void Focus(GameObject go, bool enter)
