@@ -172,14 +172,14 @@ public class HeroPanel : PanelBase {
 }
 
 public class heroiconUI {
-    private HeroSave herosave;
+    protected HeroSave herosave;
     private Transform transform;
     private Image icon;
     private Image di;
     private Text lvText;
     private Text nameText;
 
-    private TVBtn btn;
+    protected TVBtn btn;
 
     public void Init(Transform t) {
         transform = t;
@@ -221,11 +221,11 @@ public class heroiconUI {
 		}
     }
 
-    void OnChoose(object o) {
+    public virtual void OnChoose(object o) {
         HeroPanel.GetInstance().RefreshDetail(herosave, btn);
     }
 
-    private void OnClick() {
+    protected virtual void OnClick() {
         NoticeUI.GetInstance().Refresh("是否前往训练场", GotoTrain, true);
 
     }
