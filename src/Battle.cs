@@ -131,7 +131,8 @@ public class Battle
         for (int i = 0; i < rolelist.Count; i++)
         {
            rolelist[i].skeleton.renderer.sortingOrder = i+2;
-           rolelist[i].shadow.sortingOrder = i + 1; 
+           if (rolelist[i].shadow)
+               rolelist[i].shadow.sortingOrder = i + 1; 
         }
     }
     void Update()
@@ -301,7 +302,7 @@ public class Battle
         {
             if (rolelist[i].type == RoleType.MONSTER)
             {
-                if (rolelist[i].info.boss)
+                if (rolelist[i].info != null && rolelist[i].info.boss)
                 {
                     rolelist[i].LoseHp((int)(rolelist[i].maxhp / 3f), false);
                 }
@@ -493,7 +494,7 @@ public class Battle
                         }
                     }
                 }
-                else if(rolelist[i].info.boss)
+                else if(rolelist[i].info != null && rolelist[i].info.boss)
                 {
                     canadd = true;
                 }
@@ -630,7 +631,7 @@ public class Battle
                 }
                 else
                 {
-                    poslist.Add(callPosblue[totalcallcount04 % 5].position + new Vector3(1, -1) * ((float)totalcallcount03 / 5) * 0.2f);
+                    poslist.Add(callPosblue[totalcallcount04 % 5].position + new Vector3(1, -1) * ((float)totalcallcount04 / 5) * 0.2f);
                 }
             }
             else
@@ -778,7 +779,7 @@ public class Battle
                 }
                 else
                 {
-                    poslist.Add(callPosred[totalcallcount02 % 5].position + new Vector3(1, -1) * ((float)totalcallcount01 / 5) * 0.2f);
+                    poslist.Add(callPosred[totalcallcount02 % 5].position + new Vector3(1, -1) * ((float)totalcallcount02 / 5) * 0.2f);
                 }
             }
             else

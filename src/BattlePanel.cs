@@ -467,7 +467,8 @@ public class CardUI
         }
 
         // Heroes with unlimited summons pass this check whatever callcount holds. The cooldown
-        // starts only when CallHero returns true, so a failed summon leaves the card ready.
+        // starts, and a limited hero's count drops, only when CallHero returns true, so a failed
+        // summon leaves the card ready.
         if (callcount > 0 || info.callcount == 0)
         {
             if (cdcounting <= 0)
@@ -475,6 +476,15 @@ public class CardUI
                 if (Battle.GetInstance().CallHero(info, save))
                 {
                     cdcounting = info.callcd;
+                    if (info.callcount != 0)
+                    {
+                        callcount--;
+                        countText.text = "x" + callcount;
+                        if (callcount == 0)
+                        {
+                            SetCountState(false);
+                        }
+                    }
                 }
             }
             else

@@ -364,8 +364,8 @@ public class WinPanel:PanelBase
 	}
 	/// <summary>
 	/// The caller passes whether each mission was met. The panel is first reset to a blank state
-	/// (stars, buttons and mission marks hidden), then starAnim reveals the marks and finally the
-	/// buttons, so the player cannot leave partway through.
+	/// (stars, buttons and mission marks hidden), then starAnim reveals the marks, the stars won and
+	/// finally the buttons, so the player cannot leave partway through.
 	/// </summary>
 	public void Refresh(bool mission1,bool mission2)
 	{
@@ -395,6 +395,12 @@ public class WinPanel:PanelBase
 
 		yield return new WaitForSeconds(0.3f);
 		missions[1].Refresh(mission2);
+		// One star for winning and one for each mission met, as the level's save counts them.
+		int starcount = 1 + (mission1 ? 1 : 0) + (mission2 ? 1 : 0);
+		for(int i=0;i<starlist.Count;i++)
+		{
+			starlist[i].enabled=i<starcount;
+		}
 
 
 		yield return new WaitForSeconds(0.5f);
@@ -808,8 +814,7 @@ public class CastleUpPanel:PanelBase
 			{
 					SoundManager.PlaySound("starup");
 					NoticeUI.GetInstance().Refresh("升级成功");
-					
-					SoundManager.PlaySound("starup");
+					Debug.Log("升级 Def2 "+csinfo2.id);
 					GameManager.GetInstance().upToLvCastle(2,csinfo2.id);
 
 				RefershAll();

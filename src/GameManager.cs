@@ -81,7 +81,7 @@ public class GameManager
 		DateTime lastdate;
 		if (DateTime.TryParse(savedata.account.logindate, out lastdate))
 		{
-			if (lastdate.DayOfYear != DateTime.Now.DayOfYear)
+			if (lastdate.Date != DateTime.Now.Date)
 			{
 				refresh = true;
 			}
@@ -1824,7 +1824,7 @@ public class GameManager
 			//排序
 			for (int i = 0; i < GetInstance().savedata.pubsaves.Count; i++)
 			{
-				for (int j = i; j < GetInstance().savedata.pubsaves.Count - 1; j++)
+				for (int j = 0; j < GetInstance().savedata.pubsaves.Count - 1; j++)
 				{
 					RoleInfo herofront = GetInstance().GetHeroInfo(GetInstance().savedata.pubsaves[j].id);
 					RoleInfo heroend = GetInstance().GetHeroInfo(GetInstance().savedata.pubsaves[j+1].id);
@@ -2194,7 +2194,8 @@ public class GameManager
 	/// <summary>
 	/// With clear, the table is emptied and savelist replaces the in-memory list. Without clear,
 	/// each entry replaces one with the same id or is added. Either way each entry is then upserted
-	/// by id. A null savelist means the current list.
+	/// by id. A null savelist means a copy of the current list, as the loop below may replace its
+	/// entries.
 	/// </summary>
 	public void SaveDataPubSaves(List<PubSave> savelist, bool clear)
 	{
@@ -2202,7 +2203,7 @@ public class GameManager
 		db.Open(saveData);
 		if (savelist == null)
 		{
-			savelist = savedata.pubsaves;
+			savelist = new List<PubSave>(savedata.pubsaves);
 		}
 		if (clear)
 		{

@@ -124,9 +124,12 @@ public class GoldFactoryPanel : PanelBase
                 if (olineTimeStr != string.Empty && olineTimeStr != "0")
                 {
                     DateTime olineTime;
-                    // If parsing fails, olineTime is DateTime.MinValue, so the elapsed minutes
-                    // become very large before the int cast.
-                    DateTime.TryParse(olineTimeStr, out olineTime);
+                    // A time that can't be read counts from now, so it pays the one minute below
+                    // rather than the minutes since year one.
+                    if (!DateTime.TryParse(olineTimeStr, out olineTime))
+                    {
+                        olineTime = DateTime.Now;
+                    }
                     int timeSpaceInt = (int)(DateTime.Now - olineTime).TotalMinutes;
                     // Zero or negative elapsed time, such as a clock moved back, still pays one
                     // minute.

@@ -36,11 +36,14 @@ public class ImageAnimation : MonoBehaviour
                 {
                     playindex = 0;
                 }
-                else if(overhide)
+                else
                 {
-                    gameObject.SetActive(false);
+                    if(overhide)
+                    {
+                        gameObject.SetActive(false);
+                    }
+                    return;
                 }
-                return;
             }
             render.sprite = animSprite[playindex];
             render.SetNativeSize();

@@ -168,12 +168,17 @@ public class LevelPanel : PanelBase
     }
     /// <summary>
     /// Fills the detail pane for stage id of the current chapter. A null save means the stage has
-    /// never been cleared, so no stars are shown.
+    /// never been cleared, so no stars are shown. If no LevelInfo exists for the number, stage 1
+    /// is shown, as ChooseSmallLevel plays it.
     /// </summary>
     public void RefreshDetail(int id, LevelSave s)
     {
         currentsmalllevel = id;
         LevelInfo info = GameManager.GetInstance().GetLevelInfo((currentbiglevel - 1) * 20 + id);
+        if (info == null)
+        {
+            info = GameManager.GetInstance().GetLevelInfo(1);
+        }
         desText.text = info.des;
         nameText.text = info.name;
         // The three icon slots are always filled. When the stage lists fewer monsters, the extra

@@ -40,7 +40,7 @@ public class Monster : Role {
 		this.transform.localScale = Vector3.one;
 		FacetoRight(false);
 		// A zero position in the info means the current scene position is kept.
-		if(info.pos != Vector3.zero)
+		if(info != null && info.pos != Vector3.zero)
 		{
 			this.transform.position = info.pos;
 		}
@@ -48,7 +48,7 @@ public class Monster : Role {
 		{
 			SoundManager.PlaySound(apearsound);
 		}
-		if(info.boss)
+		if(info != null && info.boss)
 		{
 			SoundManager.ChangeMusic("notime");
 		}

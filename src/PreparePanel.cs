@@ -65,9 +65,9 @@ public class PreparePanel : PanelBase
     private void ChangeScrollPos(int idx, bool reset)
     {
         ControlUITV ourcescroll = transform.FindChild("ChooseHero").GetComponent<ControlUITV>();
-        // Row of idx plus two rows' worth of buttons, e.g. XCount 4 and idx 9 give 2 + 8 = 10, the
-        // button whose activity is checked.
-        int lastxidx = ((idx - 1) / ourcescroll.XCount + ourcescroll.XCount * 2);
+        // Last button of the row after idx's, e.g. XCount 4 and idx 9 give 8 + 8 = 16, the button
+        // whose activity is checked.
+        int lastxidx = ((idx - 1) / ourcescroll.XCount * ourcescroll.XCount + ourcescroll.XCount * 2);
         if (idx <= ourcescroll.XCount || (lastxidx <= ourcescroll.buttons.Length && ourcescroll.buttons[lastxidx - 1].gameObject.activeSelf))
         {
             // Each row is 125 units tall from a 127.35 offset, e.g. idx 5 with XCount 4 gives 127

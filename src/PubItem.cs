@@ -56,7 +56,8 @@ public class PubItem
     }
 
     /// <summary>
-    /// Destroy is deferred to the frame end, so childCount does not drop within this frame.
+    /// Destroy is deferred to the frame end, so the children are also detached: the holder is empty
+    /// at once and no doomed model is found again within this frame.
     /// </summary>
     private void ResetUI() 
         {
@@ -67,6 +68,7 @@ public class PubItem
             {
                 UnityEngine.Object.Destroy(heroIconUi.transform.GetChild(i).gameObject);
             }
+            heroIconUi.transform.DetachChildren();
             HeroObj = null;
             
         
@@ -95,7 +97,7 @@ public class PubItem
 
         if (pubdata.buytime > 0)
         {
-            yigoumai.SetActive(false);
+            yigoumai.SetActive(true);
                 
         }
         else

@@ -162,12 +162,13 @@ public class PubPanel : PanelBase {
     /// </summary>
     void update()
     {
-        // An empty offer list hides the countdown and skips the timer entirely.
+        // An empty offer list hides the countdown and skips the timer entirely; offers show it again.
         if (GameManager.GetInstance().savedata.pubsaves.Count == 0)
         {
             refreshttime.transform.parent.gameObject.SetActive(false);
             return;
         }
+        refreshttime.transform.parent.gameObject.SetActive(true);
         DateTime nowtime = System.DateTime.Now;
 
         //刷新倒计时
@@ -328,11 +329,12 @@ public class PubPanel : PanelBase {
                     }
 
                     // Only reached when no replacement was found and the slot is still marked
-                    // bought. That slot is then dropped, and the loop moves on without stepping
-                    // back.
+                    // bought. That slot is then dropped, and the loop steps back so the entry
+                    // shifted into it is checked too.
                     if (GameManager.GetInstance().savedata.pubsaves[i].buytime > 0)
                     {
                         GameManager.GetInstance().savedata.pubsaves.RemoveAt(i);
+                        i--;
                     }
                 }
             }

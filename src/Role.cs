@@ -39,6 +39,7 @@ public class Role : MonoBehaviour {
 	public HpSlider hpslider;
 	public SkeletonAnimation skeleton;
 	private MaterialPropertyBlock mpb;
+	private IEnumerator hiteffect;
 	private MeshRenderer meshRenderer;
 	public SpriteRenderer shadow;
 	public Transform rootbone;
@@ -54,10 +55,9 @@ public class Role : MonoBehaviour {
 
 		if(weaponpos == null)
 			weaponpos = skeleton.transform.FindChild("weaponpos");
-		// This reads info.boss before the null check below, so info must already be set when Init
-		// runs.
-		hpslider = UIControl.GetInstance().InitHp(transform.FindChild("head"), type, info.boss);
-		if(!info.boss)
+		// A role without info is no boss, as the defaults below make it an ordinary role.
+		hpslider = UIControl.GetInstance().InitHp(transform.FindChild("head"), type, info != null && info.boss);
+		if(info == null || !info.boss)
 			hpslider.gameObject.SetActive(false);
 		if(transform.FindChild("Shadow"))
 			shadow = transform.FindChild("Shadow").GetComponent<SpriteRenderer>();
@@ -457,7 +457,7 @@ public class Role : MonoBehaviour {
 					{
 						// Monster 35 uses its first attack only within 2.5 of its target, so it
 						// needs at least two attack animations.
-						if(info.id == 35)
+						if(info != null && info.id == 35)
 						{
 							if(targetrole && Vector2.Distance(transform.position, targetrole.transform.position) <= 2.5f)
 							{
@@ -662,8 +662,10 @@ public class Role : MonoBehaviour {
 		UIControl.GetInstance().InitDamage(damage, transform.FindChild("head").position + Vector3.up * 0.5f, type);
 
 		// Restarting the flash keeps the hit colour in sync with the latest hit.
-		StopCoroutine(hitEffect());
-		StartCoroutine(hitEffect());
+		if(hiteffect != null)
+			StopCoroutine(hiteffect);
+		hiteffect = hitEffect();
+		StartCoroutine(hiteffect);
 
 		if(hp > 0)
 		{
@@ -706,7 +708,8 @@ public class Role : MonoBehaviour {
 			// Leaves the role list before the death animation, so dying roles stop being targeted.
 			// The object is destroyed 4 seconds later.
 			Battle.GetInstance().rolelist.Remove(this);
-			shadow.enabled = false;
+			if(shadow)
+				shadow.enabled = false;
 			SetAniamtion("dead", false, false);
 			WaitDestroy wait = this.gameObject.AddComponent<WaitDestroy>();
 			wait.waittime = 4;
@@ -731,7 +734,8 @@ public class Role : MonoBehaviour {
 			if(hpslider)
 				Destroy(hpslider.gameObject);
 			Battle.GetInstance().rolelist.Remove(this);
-			shadow.enabled = false;
+			if(shadow)
+				shadow.enabled = false;
 			SetAniamtion("dead", true, false);
 			WaitDestroy wait = this.gameObject.AddComponent<WaitDestroy>();
 			wait.waittime = 2;

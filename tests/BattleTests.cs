@@ -30,6 +30,21 @@ public class BattleTests
 		Assert.Equal("0,1,0,0", run.Save("SELECT Team FROM Account"));
 		Assert.Contains("scene: battle", s[3]);
 		Assert.Contains("level \"1-1\"", s[3]);
+		// Past the data's last level (40) the next stage, 3-1, shows and plays stage 1.
+		run.Save("INSERT INTO Level VALUES" + string.Join(",", Enumerable.Range(1, 40).Select(i => $"({i},3)")));
+		s = Shows(run.Play(Menu + "click UI(Clone)/MainPanel/LevelBtn\nkey Return\nwait 1\nshow\n"));
+		Assert.Contains("name \"1-1\"", s[0]);
+	}
+
+	[Fact]
+	public void LimitedHeroIsSummonedItsCountOnly()
+	{
+		// The dragon knight (cost 4, 12 s cooldown) may be summoned 3 times a battle; stage 2-1 outlasts them.
+		using PlayerRun run = PlayerRun.Seasoned("INSERT INTO Hero VALUES(9,1,1);UPDATE Account SET Team='9,0,0,0';UPDATE Castle SET Lv=10;"
+			+ "INSERT INTO Level VALUES" + string.Join(",", Enumerable.Range(1, 20).Select(i => $"({i},3)")));
+		string output = run.Play(Level1 + "wait 6\nkey Return\nwait 1\nshow\n" + string.Concat(Enumerable.Repeat("wait 28\nkey Return\nwait 1\nshow\n", 3)));
+		Assert.Equal(new[] { "x2", "x1", "x0", "x0" }, Regex.Matches(output, "count \"(x\\d)\"").Select(m => m.Groups[1].Value));
+		Assert.Contains("没次数了", output);
 	}
 
 	[Fact]

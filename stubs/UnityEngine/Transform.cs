@@ -70,6 +70,12 @@ namespace UnityEngine
 			gameObject.RefreshTree();
 		}
 
+		public void DetachChildren()
+		{
+			foreach (Transform child in children.ToArray())
+				child.SetParent(null);
+		}
+
 		internal void Link(Transform child)
 		{
 			child.parentTransform = this;
