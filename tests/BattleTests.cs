@@ -15,6 +15,8 @@ public class BattleTests
 
 	// The screens the script showed, in order.
 	static string[] Shows(string output) => output.Split("> show\n").Skip(1).ToArray();
+	// Levels 1 to last won with three stars.
+	static string Won(int last) => "INSERT INTO Level VALUES" + string.Join(",", Enumerable.Range(1, last).Select(i => $"({i},3)"));
 
 	[Fact]
 	public void LevelMapRefusesLockedAndTeamNeedsAHero()
@@ -31,7 +33,7 @@ public class BattleTests
 		Assert.Contains("scene: battle", s[3]);
 		Assert.Contains("level \"1-1\"", s[3]);
 		// Past the data's last level (40) the next stage, 3-1, shows and plays stage 1.
-		run.Save("INSERT INTO Level VALUES" + string.Join(",", Enumerable.Range(1, 40).Select(i => $"({i},3)")));
+		run.Save(Won(40));
 		s = Shows(run.Play(Menu + "click UI(Clone)/MainPanel/LevelBtn\nkey Return\nwait 1\nshow\n"));
 		Assert.Contains("name \"1-1\"", s[0]);
 	}
@@ -41,7 +43,7 @@ public class BattleTests
 	{
 		// The dragon knight (cost 4, 12 s cooldown) may be summoned 3 times a battle; stage 2-1 outlasts them.
 		using PlayerRun run = PlayerRun.Seasoned("INSERT INTO Hero VALUES(9,1,1);UPDATE Account SET Team='9,0,0,0';UPDATE Castle SET Lv=10;"
-			+ "INSERT INTO Level VALUES" + string.Join(",", Enumerable.Range(1, 20).Select(i => $"({i},3)")));
+			+ Won(20));
 		string output = run.Play(Level1 + "wait 6\nkey Return\nwait 1\nshow\n" + string.Concat(Enumerable.Repeat("wait 28\nkey Return\nwait 1\nshow\n", 3)));
 		Assert.Equal(new[] { "x2", "x1", "x0", "x0" }, Regex.Matches(output, "count \"(x\\d)\"").Select(m => m.Groups[1].Value));
 		Assert.Contains("没次数了", output);
@@ -115,7 +117,7 @@ public class BattleTests
 	{
 		// Levels 1-9 won; AI 18 (大壮) pays 400.
 		using PlayerRun run = PlayerRun.Seasoned(Strong + "UPDATE Account SET Team='1,0,0,0',RobAI=18;"
-			+ "INSERT INTO Level VALUES(1,3),(2,3),(3,3),(4,3),(5,3),(6,3),(7,3),(8,3),(9,3)");
+			+ Won(9));
 		string output = run.Play(Menu + "click UI(Clone)/MainPanel/RobBtn\nshow\nkey Return\n"
 			+ "click UI(Clone)/MainPanel/LevelBtn\nkey Return\nkey RightArrow\nkey RightArrow\nkey RightArrow\nkey RightArrow\nkey DownArrow\n"
 			+ "key Return\nkey DownArrow\nkey Return\nwait 5\nkey UpArrow\nwait 40\nkey RightArrow\nkey Return\nwait 6\nshow\nkey Return\n"
