@@ -32,7 +32,7 @@ public class BattleApplication : MonoBehaviour {
 
 		UIControl.GetInstance().Show(true);
 		if(!GameManager.GetInstance().guiding)
-			UIControl.GetInstance().changeUIImmediatly(BattlePanel.GetInstance().transform.gameObject);
+			UIControl.GetInstance().changeUIImmediately(BattlePanel.GetInstance().transform.gameObject);
 		BattlePanel.GetInstance().Show(true);
 
 		Battle.GetInstance().Init(GameObject.Find("Game").transform);

@@ -266,12 +266,12 @@ public class BattlePanel : PanelBase
         if (open)
         {
             if(!GameManager.GetInstance().guiding)
-                 UIControl.GetInstance().changeUIImmediatly(go);
+                 UIControl.GetInstance().changeUIImmediately(go);
         }
         else
         {
             if (!GameManager.GetInstance().guiding)
-                UIControl.GetInstance().changeUIImmediatly(transform.gameObject);
+                UIControl.GetInstance().changeUIImmediately(transform.gameObject);
         }
     }
 

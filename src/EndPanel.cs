@@ -690,7 +690,7 @@ public class CastlePanel:PanelBase
 				UIControl.GetInstance().closeUI(transform.gameObject);
 			}else
 			{
-				UIControl.GetInstance().changeUIImmediatly(MainPanel.GetInstance().transform.gameObject);
+				UIControl.GetInstance().changeUIImmediately(MainPanel.GetInstance().transform.gameObject);
 			}
 
 		}
@@ -731,7 +731,7 @@ public class CastleUpPanel:PanelBase
 	/// sprite of the current level's CastleInfo, which is the cost charged to reach the next level.
 	/// If no CastleInfo exists for lv+1, the price row is hidden and the max marker is shown.
 	/// </summary>
-	void RefershAll()
+	void RefreshAll()
 	{
 		List<CastleSave> castlesaves=GameManager.GetInstance().savedata.castlesaves;
 		CastleSave csdata=castlesaves[0];
@@ -792,7 +792,7 @@ public class CastleUpPanel:PanelBase
 					GameManager.GetInstance().upToLvCastle(1,csinfo2.id);
 
 				// Re-reads the save data so the new level and price appear immediately.
-				RefershAll();
+				RefreshAll();
 
 			}
 		}else
@@ -817,7 +817,7 @@ public class CastleUpPanel:PanelBase
 					Debug.Log("升级 Def2 "+csinfo2.id);
 					GameManager.GetInstance().upToLvCastle(2,csinfo2.id);
 
-				RefershAll();
+				RefreshAll();
 			}
 		}else
 		{
@@ -844,7 +844,7 @@ public class CastleUpPanel:PanelBase
 					Debug.Log("升级 Att "+csinfo2.id);
 					GameManager.GetInstance().upToLvCastle(3,csinfo2.id);
 
-				RefershAll();
+				RefreshAll();
 			}
 		}else
 		{
@@ -862,7 +862,7 @@ public class CastleUpPanel:PanelBase
 		base.Show (b);
 		if(b)
 		{
-			RefershAll();
+			RefreshAll();
 			if(GameManager.GetInstance().savedata.account.lead[2]==0)
 			{
 				UIControl.GetInstance().InitGuide(5);
@@ -878,7 +878,7 @@ public class CastleUpPanel:PanelBase
 				UIControl.GetInstance().closeUI(transform.gameObject);
 			}else
 			{
-				UIControl.GetInstance().changeUIImmediatly(MainPanel.GetInstance().transform.gameObject);
+				UIControl.GetInstance().changeUIImmediately(MainPanel.GetInstance().transform.gameObject);
 			}
 		}
 	}

@@ -68,7 +68,7 @@ public class GameApplication : MonoBehaviour {
                         factoryobj.transform.localScale = Vector3.one;
                         factoryobj.transform.localPosition = Vector3.zero;
                         GoldFactoryPanel.GetInstance().Init(factoryobj.transform);
-                        GoldFactoryPanel.GetInstance().UpateData();
+                        GoldFactoryPanel.GetInstance().UpdateData();
                     }
                 }
                 else
@@ -89,7 +89,7 @@ public class GameApplication : MonoBehaviour {
                     }
                     else
                     {
-                        UIControl.GetInstance().changeUIImmediatly(MainPanel.GetInstance().transform.gameObject);
+                        UIControl.GetInstance().changeUIImmediately(MainPanel.GetInstance().transform.gameObject);
                     }
                 }
             
@@ -98,7 +98,7 @@ public class GameApplication : MonoBehaviour {
         {
             UIControl.GetInstance().Show(true);
             MainPanel.GetInstance().Show(true);
-            UIControl.GetInstance().changeUIImmediatly(MainPanel.GetInstance().transform.gameObject);
+            UIControl.GetInstance().changeUIImmediately(MainPanel.GetInstance().transform.gameObject);
 
             if (GameManager.GetInstance().savedata.account.lead[0] == 1)
             {

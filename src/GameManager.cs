@@ -33,7 +33,7 @@ public class GameManager
 	
 	private static GameManager _instance;
 	
-	public static string persistendatapath = string.Empty; //iospath
+	public static string persistentdatapath = string.Empty; //iospath
 	
 	
 	public GameManager ()
@@ -1402,9 +1402,9 @@ public class GameManager
 		
 		
 		//实际路径
-		string tartgetpath = LiveDatabasePath(dbfilename);
+		string targetpath = LiveDatabasePath(dbfilename);
 		
-		dbfilename = tartgetpath;
+		dbfilename = targetpath;
 		
 		if(rd != null)
 		{
@@ -1757,25 +1757,25 @@ public class GameManager
 		
 		
 		//实际路径
-		string tartgetpath = LiveDatabasePath(saveData);
+		string targetpath = LiveDatabasePath(saveData);
 		
-		saveData = tartgetpath;
+		saveData = targetpath;
 		
-		Debug.Log(tartgetpath);
+		Debug.Log(targetpath);
 		
-		Debug.Log("persitendatapath" + persistendatapath +" unitypersitendatapath" + Application.persistentDataPath);
+		Debug.Log("persitendatapath" + persistentdatapath +" unitypersitendatapath" + Application.persistentDataPath);
 		
 		bool oldsave = true;
 		
-		if (rd != null && !File.Exists(tartgetpath))
+		if (rd != null && !File.Exists(targetpath))
 		{
 			oldsave = false;
 			
-			if (persistendatapath != string.Empty)
+			if (persistentdatapath != string.Empty)
 			{
-				// persistendatapath, when set, replaces Unity's persistent data path, matching
+				// persistentdatapath, when set, replaces Unity's persistent data path, matching
 				// LiveDatabasePath.
-				Directory.CreateDirectory(persistendatapath + "/hero/");
+				Directory.CreateDirectory(persistentdatapath + "/hero/");
 			}
 			else
 			{
@@ -1785,7 +1785,7 @@ public class GameManager
 			//创建文件流
 			try
 			{
-				using (FileStream fs = new FileStream(tartgetpath ,FileMode.Create ,FileAccess.Write))
+				using (FileStream fs = new FileStream(targetpath ,FileMode.Create ,FileAccess.Write))
 				{
 					//写入
 					fs.Write(rd, 0, rd.Length);
@@ -2556,7 +2556,7 @@ public class GameManager
 	 */
 	private byte[] DatabaseData(String filename) {
 		byte[] databaseContent = null;
-		String dbpath = BundleDatePath(filename);
+		String dbpath = BundleDataPath(filename);
 		WWW www = new WWW(dbpath);
 		// Blocks the main thread until the read finishes. Reading through WWW lets the same code
 		// reach StreamingAssets inside the Android package.
@@ -2566,7 +2566,7 @@ public class GameManager
 		return databaseContent;
 	}
 	
-	public string BundleDatePath(String filename){
+	public string BundleDataPath(String filename){
 		
 		string tempStr = string.Empty;
 		tempStr = Path.Combine(Application.streamingAssetsPath , filename);
@@ -2575,14 +2575,14 @@ public class GameManager
 	}
 	
 	/// <summary>
-	/// The live copy sits in a "hero" folder under persistendatapath when it is set, otherwise
+	/// The live copy sits in a "hero" folder under persistentdatapath when it is set, otherwise
 	/// under Unity's persistent data path.
 	/// </summary>
 	public string LiveDatabasePath(string filename)
 	{
-		if (persistendatapath != string.Empty)
+		if (persistentdatapath != string.Empty)
 		{
-			return persistendatapath +"/hero/"+ filename;
+			return persistentdatapath +"/hero/"+ filename;
 		}
 		
 		return Application.persistentDataPath +"/hero/"+ filename;

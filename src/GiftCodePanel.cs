@@ -34,7 +34,7 @@ public class GiftCodePanel : PanelBase {
 
     }
 
-    IEnumerator SubmitcdKey(string cdkey, string accountid) {
+    IEnumerator SubmitCdKey(string cdkey, string accountid) {
         string url = cdkurl + "id=" + accountid + "&code=" + cdkey;
         WWW www = new WWW(url);
         Debug.Log(url);
@@ -106,7 +106,7 @@ public class GiftCodePanel : PanelBase {
                                 string account = (string)doc1["AccountID"];
 
                                 if(account != "-1") {
-                                    mono.StartCoroutine(SubmitcdKey(input.text, account));
+                                    mono.StartCoroutine(SubmitCdKey(input.text, account));
                                 }
 
                             }
@@ -117,7 +117,7 @@ public class GiftCodePanel : PanelBase {
 
 
                         string AccountID = (string)doc["AccountID"];
-                        mono.StartCoroutine(SubmitcdKey(input.text, AccountID));
+                        mono.StartCoroutine(SubmitCdKey(input.text, AccountID));
 
                     }
                 }

@@ -82,9 +82,9 @@ public class GoldFactoryPanel : PanelBase
         if (b)
         {
             UIControl.GetInstance().addUI(transform.gameObject);
-            // Order matters here. UpateData creates the save if it is missing and loads
+            // Order matters here. UpdateData creates the save if it is missing and loads
             // _coinfacinfo, and GetOfflineReward relies on that save existing.
-            UpateData();
+            UpdateData();
             GetOfflineReward();
             UpdateUi();
             if (isonuplv)
@@ -119,18 +119,18 @@ public class GoldFactoryPanel : PanelBase
             if (GameManager.GetInstance().savedata.coinfactorysave != null)
             {
                 isFirstOpen = false;
-                string olineTimeStr = GameManager.GetInstance().savedata.coinfactorysave.lasttimeonline;
+                string onlineTimeStr = GameManager.GetInstance().savedata.coinfactorysave.lasttimeonline;
                 // "0" and the empty string both mean there is no last-online time to count from.
-                if (olineTimeStr != string.Empty && olineTimeStr != "0")
+                if (onlineTimeStr != string.Empty && onlineTimeStr != "0")
                 {
-                    DateTime olineTime;
+                    DateTime onlineTime;
                     // A time that can't be read counts from now, so it pays the one minute below
                     // rather than the minutes since year one.
-                    if (!DateTime.TryParse(olineTimeStr, out olineTime))
+                    if (!DateTime.TryParse(onlineTimeStr, out onlineTime))
                     {
-                        olineTime = DateTime.Now;
+                        onlineTime = DateTime.Now;
                     }
-                    int timeSpaceInt = (int)(DateTime.Now - olineTime).TotalMinutes;
+                    int timeSpaceInt = (int)(DateTime.Now - onlineTime).TotalMinutes;
                     // Zero or negative elapsed time, such as a clock moved back, still pays one
                     // minute.
                     if (timeSpaceInt <= 0)
@@ -242,7 +242,7 @@ public class GoldFactoryPanel : PanelBase
     /// Creates a default save on first use, reloads the upgrade state from the saved uplvtime, then
     /// runs Update once so the labels fill in right away.
     /// </summary>
-    public void UpateData()
+    public void UpdateData()
     {
         if (GameManager.GetInstance().savedata.coinfactorysave == null)
         {

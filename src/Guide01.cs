@@ -122,7 +122,7 @@ public class Guide01 : MonoBehaviour
                 currenttalk = null;
             }
             newui.gameObject.SetActive(true);
-            UIControl.GetInstance().changeUIImmediatly(newui.gameObject);
+            UIControl.GetInstance().changeUIImmediately(newui.gameObject);
             return;
         }
     }

@@ -103,7 +103,7 @@ public class Guide02 : MonoBehaviour {
                 currenttalk = null;
             }
             newui.gameObject.SetActive(true);
-            UIControl.GetInstance().changeUIImmediatly(newui.gameObject);
+            UIControl.GetInstance().changeUIImmediately(newui.gameObject);
             return;
         }
     }

@@ -144,7 +144,7 @@ public class Guide03 : MonoBehaviour {
                 GameObject.Destroy(this.gameObject);
                 //引导组3
                 TrainPanel.GetInstance().Close();
-                UIControl.GetInstance().changeUIImmediatly(MainPanel.GetInstance().transform.gameObject);
+                UIControl.GetInstance().changeUIImmediately(MainPanel.GetInstance().transform.gameObject);
                 GameManager.GetInstance().GetReward(RewardType.Diamond, 50);
                 NoticeUI.GetInstance().Refresh("新手奖励领取成功!", RewardType.Diamond, 50);
                 return;
@@ -159,7 +159,7 @@ public class Guide03 : MonoBehaviour {
                 currenttalk = null;
             }
             newui.gameObject.SetActive(true);
-            UIControl.GetInstance().changeUIImmediatly(newui.gameObject);
+            UIControl.GetInstance().changeUIImmediately(newui.gameObject);
             return;
         }
     }

@@ -65,7 +65,7 @@ public class Guide04 : MonoBehaviour
                 GameManager.GetInstance().guiding = false;
                 GameObject.Destroy(this.gameObject);
                 //引导组4
-                UIControl.GetInstance().changeUIImmediatly(GoldFactoryPanel.GetInstance().transform.gameObject);
+                UIControl.GetInstance().changeUIImmediately(GoldFactoryPanel.GetInstance().transform.gameObject);
                 return;
             }
             //判断是否文字说明
@@ -78,7 +78,7 @@ public class Guide04 : MonoBehaviour
                 currenttalk = null;
             }
             newui.gameObject.SetActive(true);
-            UIControl.GetInstance().changeUIImmediatly(newui.gameObject);
+            UIControl.GetInstance().changeUIImmediately(newui.gameObject);
             return;
         }
     }

@@ -60,7 +60,7 @@ public class Guide05 : MonoBehaviour
                 //引导组5
                 // The remote cannot reach CastleUpdateBtn while the guide holds the focus, so the guide opens the panel it hands over to,
                 // above the castle screen it started on: back leaves the one, then the other.
-                UIControl.GetInstance().changeUIImmediatly(CastlePanel.GetInstance().transform.gameObject);
+                UIControl.GetInstance().changeUIImmediately(CastlePanel.GetInstance().transform.gameObject);
                 CastleUpPanel.GetInstance().Show(true);
                 GameManager.GetInstance().GetReward(RewardType.Coin, 5000);
                 NoticeUI.GetInstance().Refresh("新手奖励领取成功!", RewardType.Coin, 5000);
@@ -76,7 +76,7 @@ public class Guide05 : MonoBehaviour
                 currenttalk = null;
             }
             newui.gameObject.SetActive(true);
-            UIControl.GetInstance().changeUIImmediatly(newui.gameObject);
+            UIControl.GetInstance().changeUIImmediately(newui.gameObject);
             return;
         }
     }

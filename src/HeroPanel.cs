@@ -146,7 +146,7 @@ public class HeroPanel : PanelBase {
         }
     }
 
-    public void RefershAll() {
+    public void RefreshAll() {
         List<HeroSave> myheros = GameManager.GetInstance().GetMyHeroList();
         for(int i = 0; i < herolist.Count; i++) {
             if(i < myheros.Count) {
@@ -160,7 +160,7 @@ public class HeroPanel : PanelBase {
     public override void Show(bool b) {
         base.Show(b);
         if(b) {
-            RefershAll();
+            RefreshAll();
             ChangeScrollPos(1, true);
             UIControl.GetInstance().addUI(transform.gameObject);
         } else {

@@ -210,7 +210,7 @@ public class MainPanel : PanelBase
 		GameObject go = transform.FindChild("NamePanel").gameObject;
 		go.SetActive(false);
 		UIControl.GetInstance().closeUI(go);
-		UIControl.GetInstance().changeUIImmediatly(transform.gameObject);
+		UIControl.GetInstance().changeUIImmediately(transform.gameObject);
 		if (GameManager.GetInstance().savedata.account.lead[0] == 0)
 		{
 			UIControl.GetInstance().InitGuide(1);

@@ -7,8 +7,8 @@ public class MonoComponent : BaseMono
     public Action OnFixedUpdate;
     public Action OnUpdate;
     public Action OnGizmos;
-    public Action <Collider2D> TriigerEnter2D;
-    public Action BecameInvisble;
+    public Action <Collider2D> TriggerEnter2D;
+    public Action BecameInvisible;
     public override void FixedUpdate()
     {
         base.FixedUpdate();
@@ -28,18 +28,18 @@ public class MonoComponent : BaseMono
     public override void OnTriggerEnter2D(Collider2D c)
     {
         base.OnTriggerEnter2D(c);
-        if (TriigerEnter2D != null)
+        if (TriggerEnter2D != null)
         {
-            TriigerEnter2D(c);
+            TriggerEnter2D(c);
         }
     }
 
     public override void OnBecameInvisible()
     {
         base.OnBecameInvisible();
-        if (BecameInvisble != null)
+        if (BecameInvisible != null)
         {
-            BecameInvisble();
+            BecameInvisible();
         }
     }
     public override void OnDrawGizmos()

@@ -305,7 +305,7 @@ public class PreparePanel : PanelBase
     /// Slot i reads team entry i; the saved team list must hold at least as many entries as there
     /// are slot widgets.
     /// </summary>
-    public void RefershAll()
+    public void RefreshAll()
     {
         for (int i = 0; i < teamlist.Count; i++)
         {
@@ -322,7 +322,7 @@ public class PreparePanel : PanelBase
         if (b)
         {
             UIControl.GetInstance().addUI(transform.gameObject);
-            RefershAll();
+            RefreshAll();
         }
         else
         {
@@ -470,7 +470,7 @@ public class heroprepareUI
         {
             GameManager.GetInstance().SetHeroOff(herosave.id);
             PreparePanel.GetInstance().HeroOn(herosave.id);
-            PreparePanel.GetInstance().RefershAll();
+            PreparePanel.GetInstance().RefreshAll();
         }
 
         PreparePanel.GetInstance().Close();

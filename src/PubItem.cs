@@ -29,12 +29,12 @@ public class PubItem
         pricetext = transform.FindChild("pricetext/text").GetComponent<Text>();
         HeroObj = findHeroObj();
   
-        transform.GetComponent<Button>().onClick.AddListener(OnCilck);
+        transform.GetComponent<Button>().onClick.AddListener(OnClick);
 
         ResetUI();
     }
 
-    private void OnCilck()
+    private void OnClick()
     {
         if (pubdata != null)
         {

@@ -13,7 +13,7 @@ public class PubPanel : PanelBase {
     private GameObject BackBtn;
     private GameObject RefreshBtn;
     private GameObject PubReviewPanelObj;
-    private Text refreshttime;
+    private Text refreshtime;
     MonoComponent mono;
 
     List<PubItem> ItemList = new List<PubItem>();
@@ -46,7 +46,7 @@ public class PubPanel : PanelBase {
         RefreshBtn = transform.FindChild("RefreButton").gameObject;
         BackBtn.transform.GetComponent<Button> ().onClick.AddListener (BackButton);
         RefreshBtn.transform.GetComponent<Button>().onClick.AddListener(RefreButton);
-        refreshttime = transform.FindChild("refreshtime/time").GetComponent<Text>();
+        refreshtime = transform.FindChild("refreshtime/time").GetComponent<Text>();
 
         Transform shops = transform.FindChild ("shopItems").transform;
         // One PubItem per child of shopItems, in hierarchy order; slot i always shows pubsaves[i].
@@ -74,13 +74,13 @@ public class PubPanel : PanelBase {
 
     public override void Show(bool b)
     {
-        // Runs before the panel is shown so expired offers are rerolled before UpateData fills the
+        // Runs before the panel is shown so expired offers are rerolled before UpdateData fills the
         // slots. The result is unused; checkrefresh always returns false.
         bool refreshed = checkrefresh();
         base.Show(b);
         if(b)
         {
-            UpateData();
+            UpdateData();
             // During the tutorial the panel is not pushed onto the UI stack.
             if (GameManager.GetInstance().guiding == false)
             {
@@ -142,7 +142,7 @@ public class PubPanel : PanelBase {
                 minTime = datetime;
             }
         }
-        // With no offers there is nothing to expire; UpateData rolls a fresh set.
+        // With no offers there is nothing to expire; UpdateData rolls a fresh set.
         if (minTime != DateTime.MinValue)
         {
             DateTime nowtime = DateTime.Now;
@@ -158,17 +158,17 @@ public class PubPanel : PanelBase {
 
     /// <summary>
     /// Per frame: shows HH:MM:SS until nextrefreshtime, then rerolls once. Clearing nextrefreshtime
-    /// stops it firing again until UpateData sets a new deadline.
+    /// stops it firing again until UpdateData sets a new deadline.
     /// </summary>
     void update()
     {
         // An empty offer list hides the countdown and skips the timer entirely; offers show it again.
         if (GameManager.GetInstance().savedata.pubsaves.Count == 0)
         {
-            refreshttime.transform.parent.gameObject.SetActive(false);
+            refreshtime.transform.parent.gameObject.SetActive(false);
             return;
         }
-        refreshttime.transform.parent.gameObject.SetActive(true);
+        refreshtime.transform.parent.gameObject.SetActive(true);
         DateTime nowtime = System.DateTime.Now;
 
         //刷新倒计时
@@ -179,7 +179,7 @@ public class PubPanel : PanelBase {
             {
                 // Hours only range 0 to 23 here, which is enough because the deadline is at most
                 // 12 hours away.
-                refreshttime.text = (ts.Hours < 10 ? "0" + ts.Hours : string.Empty + ts.Hours) + ":" +
+                refreshtime.text = (ts.Hours < 10 ? "0" + ts.Hours : string.Empty + ts.Hours) + ":" +
                     (ts.Minutes < 10 ? "0" + ts.Minutes : string.Empty + ts.Minutes) + ":" +
                     (ts.Seconds < 10 ? "0" + ts.Seconds : string.Empty + ts.Seconds);
             }
@@ -187,26 +187,26 @@ public class PubPanel : PanelBase {
             {
                 Debug.Log("0点刷新~~~~~~" + nowtime.ToString());
                 nextrefreshtime = DateTime.MinValue;
-                refreshttime.text = string.Empty;
+                refreshtime.text = string.Empty;
                 refreshAllShop();
             }
         }
     }
 
     /// <summary>
-    /// Clearing the list makes UpateData take its full-roll branch.
+    /// Clearing the list makes UpdateData take its full-roll branch.
     /// </summary>
     public void refreshAllShop()
     {
         GameManager.GetInstance().savedata.pubsaves.Clear();
-        UpateData();
+        UpdateData();
     }
 
     /// <summary>
     /// Two modes. An empty list rolls a fresh set of offers. Otherwise only bought or already-owned
     /// offers are replaced. Either way the next deadline is recalculated and the slots are redrawn.
     /// </summary>
-    public void UpateData()
+    public void UpdateData()
     {
         if (GameManager.GetInstance().savedata.pubsaves.Count == 0)
         {
@@ -423,7 +423,7 @@ public class PubPanel : PanelBase {
         {
             ActiveShopItems(false);
             PubReviewPanel.GetInstance().Show(true);
-            PubReviewPanel.GetInstance().UpateData(pubdata);
+            PubReviewPanel.GetInstance().UpdateData(pubdata);
         }
     }
 
@@ -563,7 +563,7 @@ public class PubReviewPanel : PanelBase
         transform.FindChild("HeroIcon").gameObject.SetActive(b);
     }
 
-    public void UpateData(PubSave shopdata)
+    public void UpdateData(PubSave shopdata)
     {
         if (shopdata == null)
         {
@@ -651,7 +651,7 @@ public class PubReviewPanel : PanelBase
                 {
                     Debug.Log("酒馆购买:" + thisshopsave.id);
                     GameManager.GetInstance().BuyPubSaveById(thisshopsave.id);
-                    PubPanel.GetInstance().UpateData();
+                    PubPanel.GetInstance().UpdateData();
                     Show(false);
                     SoundManager.PlaySound("starup");
                     NoticeBuyHero.GetInstance().Refresh(thisshopsave.id);

@@ -441,8 +441,8 @@ public class Role : MonoBehaviour {
 		if(skillanim != string.Empty && skillcdcounting >= 10)
 		{
 			//放技能
-			SetAniamtion(skillanim, false, true);
-			AddAniamtion("idle", getAnimationLength(skillanim));
+			SetAnimation(skillanim, false, true);
+			AddAnimation("idle", getAnimationLength(skillanim));
 			skillcdcounting = 0;
 		}
 		else
@@ -479,8 +479,8 @@ public class Role : MonoBehaviour {
 					}
 					
 					attcdcounting = 0;
-					SetAniamtion(a, false, true);
-					AddAniamtion("idle", getAnimationLength(a));
+					SetAnimation(a, false, true);
+					AddAnimation("idle", getAnimationLength(a));
 				}
 			}
 			else
@@ -488,7 +488,7 @@ public class Role : MonoBehaviour {
 				// While on cooldown the role stops running and idles in place.
 				if(currentanim == "run")
 				{
-					SetAniamtion("idle", false, true);
+					SetAnimation("idle", false, true);
 				}
 			}
 		}
@@ -579,14 +579,14 @@ public class Role : MonoBehaviour {
 		return anim.duration;
 	}
 
-	public void SetAniamtion(string n, bool r, bool l)
+	public void SetAnimation(string n, bool r, bool l)
 	{
 		// Keeps a running animation from restarting unless r forces it.
 		if(skeleton.state.GetCurrent(0).animation.name != n || r)
 			skeleton.state.SetAnimation(0, n, l );
 	}
 
-	public void AddAniamtion(string n, float time)
+	public void AddAnimation(string n, float time)
 	{
 		skeleton.state.AddAnimation(0, n, true, time);
 	}
@@ -627,7 +627,7 @@ public class Role : MonoBehaviour {
 		// Movement is half of speed per second.
 		transform.position += dir * speed * Time.deltaTime * 0.5f;
 
-		SetAniamtion("run",false,true);
+		SetAnimation("run",false,true);
 		FacetoRight((target.x > transform.position.x));
 
 		return false;
@@ -710,7 +710,7 @@ public class Role : MonoBehaviour {
 			Battle.GetInstance().rolelist.Remove(this);
 			if(shadow)
 				shadow.enabled = false;
-			SetAniamtion("dead", false, false);
+			SetAnimation("dead", false, false);
 			WaitDestroy wait = this.gameObject.AddComponent<WaitDestroy>();
 			wait.waittime = 4;
 		}
@@ -736,20 +736,20 @@ public class Role : MonoBehaviour {
 			Battle.GetInstance().rolelist.Remove(this);
 			if(shadow)
 				shadow.enabled = false;
-			SetAniamtion("dead", true, false);
+			SetAnimation("dead", true, false);
 			WaitDestroy wait = this.gameObject.AddComponent<WaitDestroy>();
 			wait.waittime = 2;
 		}
 
 		if(b)
 		{
-			SetAniamtion("surrender", true, true);
+			SetAnimation("surrender", true, true);
 		}
 	}
 
 	public void Victory()
 	{
 		skeleton.timeScale = 0.7f;
-		SetAniamtion("victory", true, true);
+		SetAnimation("victory", true, true);
 	}
 }

@@ -31,7 +31,7 @@ public class StartMenu : MonoBehaviour {
             Debug.Log("通过安卓获取内部路径:" + inp);
 
             // Only the internal path is used for saves; the external one is just logged.
-            GameManager.persistendatapath = inpath;
+            GameManager.persistentdatapath = inpath;
         }
         catch (Exception e)
         {

@@ -272,7 +272,7 @@ public class TVBtn : MonoBehaviour
         return a;
     }
 
-    public void SetMyControlUITV(ControlUITV uitv, float scrollsiewintX, float scrollviewintY)
+    public void SetMyControlUITV(ControlUITV uitv, float scrollviewintX, float scrollviewintY)
     {
         myControlUITV = uitv;
     }

@@ -83,8 +83,8 @@ public class TrainPanel : PanelBase
 				// Every 2 seconds the first attack plays once, and idle is queued to start after
 				// that attack's length.
 				if (this.animCDCounting > 2) {
-					h.SetAniamtion(h.attanims [0], false, false);
-					h.AddAniamtion ("idle",h.getAnimationLength(h.attanims [0]));
+					h.SetAnimation(h.attanims [0], false, false);
+					h.AddAnimation ("idle",h.getAnimationLength(h.attanims [0]));
 					this.animCDCounting = 0;
 				}
 			}
@@ -147,7 +147,7 @@ public class TrainPanel : PanelBase
         if (b)
         {
             // The timers and the hero list are reloaded from the save every time the panel opens.
-            RefershAll();
+            RefreshAll();
 
             // While the guide runs, panels are not pushed onto the UI stack.
             if (!GameManager.GetInstance().guiding)
@@ -219,7 +219,7 @@ public class TrainPanel : PanelBase
 		trainlvText = t0.FindChild("ing/lv").GetComponent<Text>();
 		finishbtn = t0.FindChild("ing/FinishBtn");
 		overbtn = t0.FindChild("ing/OverBtn");
-		finishbtn.GetComponent<Button>().onClick.AddListener(FinshBtn);
+		finishbtn.GetComponent<Button>().onClick.AddListener(FinishBtn);
 		overbtn.GetComponent<Button>().onClick.AddListener(LvOverBtn);
     }
 
@@ -404,7 +404,7 @@ public class TrainPanel : PanelBase
         {
             for (int i = 0; i < herolist.Count; i++)
             {
-                herolist[i].Refersh();
+                herolist[i].Refresh();
             }
         }
     }
@@ -764,7 +764,7 @@ public class TrainPanel : PanelBase
 	}
 
 	// 完成训练
-	public void FinshBtn()
+	public void FinishBtn()
 	{
 		if (GameManager.GetInstance ().savedata.trainsave.heroid != 0) {
 			TimeSpan span = targettraintime - DateTime.Now;
@@ -918,7 +918,7 @@ public class TrainPanel : PanelBase
 		transform.FindChild ("HeroUpdateBtn").gameObject.SetActive (false);
 	}
 
-	public void RefershAll()
+	public void RefreshAll()
 	{
 		info = GameManager.GetInstance().GetTrainInfo(GameManager.GetInstance().savedata.trainsave.lv);
 		updatetime = GameManager.GetInstance().savedata.trainsave.updatetime;

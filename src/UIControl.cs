@@ -95,7 +95,7 @@ public class UIControl : PanelBase
 		nextUI = go;
 	}
 
-	public void changeUIImmediatly(GameObject go)
+	public void changeUIImmediately(GameObject go)
 	{
 		nextUI = null;
 		Cover(go);
@@ -112,7 +112,7 @@ public class UIControl : PanelBase
 	{
 		if (nextUI)
 		{
-			changeUIImmediatly(nextUI);
+			changeUIImmediately(nextUI);
 		}
 		nextUI = null;
 	}

@@ -191,7 +191,7 @@ public class UpLvGoldFactoryPanel : PanelBase
                 //updata
                 GameManager.GetInstance().savedata.coinfactorysave.uplvtime = DateTime.Now.AddMinutes(uplvinfo.needtime).ToString();
                 GameManager.GetInstance().UpdateCoinFactorySave(GameManager.GetInstance().savedata.coinfactorysave);
-                GoldFactoryPanel.GetInstance().UpateData();
+                GoldFactoryPanel.GetInstance().UpdateData();
             }
         }
         else

@@ -4,7 +4,7 @@
 /// </summary>
 public class trainheroiconUI : heroiconUI {
     // Redraws the same hero, e.g. its new level after training.
-    public void Refersh() {
+    public void Refresh() {
         Rfresh(herosave);
     }
 

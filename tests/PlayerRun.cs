@@ -62,8 +62,8 @@ public sealed class PlayerRun : IDisposable
 		{
 			lock (typeof(GameManager))
 			{
-				if (GameManager.persistendatapath == string.Empty)
-					GameManager.persistendatapath = Directory.CreateTempSubdirectory("gamedata").FullName;
+				if (GameManager.persistentdatapath == string.Empty)
+					GameManager.persistentdatapath = Directory.CreateTempSubdirectory("gamedata").FullName;
 				GameManager.GetInstance().Init();
 				return GameManager.GetInstance();
 			}
