@@ -391,28 +391,27 @@ public class Battle
         // whether or not anything was summoned.
         if (mp2 > 0 && aicounting >= 3)
         {
-            List<int> randHero;
-            randHero = BattleApplication.aiinfo.teamlist;
+            List<int> aiteam = BattleApplication.aiinfo.teamlist;
             // Removes empty (0) entries in place from the stored AI team list.
-            for (int i = randHero.Count - 1; i >= 0; i--)
+            for (int i = aiteam.Count - 1; i >= 0; i--)
             {
-                if (randHero[i] == 0)
+                if (aiteam[i] == 0)
                 {
-                    randHero.RemoveAt(i);
+                    aiteam.RemoveAt(i);
                 }
             }
-            int index = Random.Range(0, randHero.Count);
+            int index = Random.Range(0, aiteam.Count);
             // The cooldown is restarted as soon as the slot is chosen, even if the cost then turns
             // out to be unaffordable.
             if (aicdlist[index].CanUse())
             {
                 aicdlist[index].Reset();
-                int heroid = randHero[index];
-                RoleInfo aiinfo = GameManager.GetInstance().GetHeroInfo(heroid);
-                if (mp2 >= aiinfo.cost)
+                int heroid = aiteam[index];
+                RoleInfo heroinfo = GameManager.GetInstance().GetHeroInfo(heroid);
+                if (mp2 >= heroinfo.cost)
                 {
-                    mp2 = mp2 - aiinfo.cost;
-                    mono.StartCoroutine(waitCallAI(aiinfo));
+                    mp2 = mp2 - heroinfo.cost;
+                    mono.StartCoroutine(waitCallAI(heroinfo));
                 }
             }
             aicounting = 0;
@@ -659,11 +658,11 @@ public class Battle
         }
         for (int i = 0; i < info.callnum[BattleApplication.aiinfo.star - 1]; i++)
         {
-            Vector3 randPos =poslist[i]; 
-            poslist.Add(randPos);
+            Vector3 pos =poslist[i]; 
+            poslist.Add(pos);
             // The spawn effect plays at every position first. The 1.1 second wait lets it finish
             // before the units appear.
-            GameManager.GetInstance().InitFx("init01", randPos);
+            GameManager.GetInstance().InitFx("init01", pos);
         }
         yield return new WaitForSeconds(1.1f);
         for (int i = 0; i < info.callnum[BattleApplication.aiinfo.star - 1]; i++)
@@ -806,9 +805,9 @@ public class Battle
         }
         for (int i = 0; i < info.callnum[save.star - 1]; i++)
         {
-            Vector3 randPos = poslist[i];
-            poslist.Add(randPos);
-            GameManager.GetInstance().InitFx("init01", randPos);
+            Vector3 pos = poslist[i];
+            poslist.Add(pos);
+            GameManager.GetInstance().InitFx("init01", pos);
         }
         yield return new WaitForSeconds(1.1f);
         for (int i = 0; i < info.callnum[save.star - 1]; i++)
@@ -969,17 +968,17 @@ public class Battle
         BattlePanel.GetInstance().RefreshTime(Mathf.CeilToInt(battletime));
         // For example, id 45 gives chapter 3 and name "3-5", and id 40 gives chapter 2 and name
         // "2-20". Chapters 6-10 reuse the scenes of 1-5.
-        int id = (info.id - 1) / 20 + 1;
-        int tempid = id <= 5 ? id : id - 5;
-        backSprite.sprite = GameManager.GetInstance().GetSprite("UI/scene/" + tempid);
-        // Each scene owns two broken-castle sprites, 2t-1 and 2t; tempid 3 uses 5 and 6.
-        broke1.sprite = GameManager.GetInstance().GetSprite("UI/scene/broken/" + (1 + (tempid - 1) * 2)) ;
-        broke2.sprite = GameManager.GetInstance().GetSprite("UI/scene/broken/" + tempid * 2);
-        BattlePanel.GetInstance().RefreshLevelName(id + "-" + (info.id % 20 == 0 ? 20 : info.id % 20));
+        int chapter = (info.id - 1) / 20 + 1;
+        int sceneid = chapter <= 5 ? chapter : chapter - 5;
+        backSprite.sprite = GameManager.GetInstance().GetSprite("UI/scene/" + sceneid);
+        // Each scene owns two broken-castle sprites, 2t-1 and 2t; sceneid 3 uses 5 and 6.
+        broke1.sprite = GameManager.GetInstance().GetSprite("UI/scene/broken/" + (1 + (sceneid - 1) * 2)) ;
+        broke2.sprite = GameManager.GetInstance().GetSprite("UI/scene/broken/" + sceneid * 2);
+        BattlePanel.GetInstance().RefreshLevelName(chapter + "-" + (info.id % 20 == 0 ? 20 : info.id % 20));
 
         BattlePanel.GetInstance().RefreshAutoFight(autoFight);
         mode = BattleMode.LEVEL;
-        castleblue.ResetCastlePic(id == 1||id==6 );
+        castleblue.ResetCastlePic(chapter == 1||chapter==6 );
         for (int i = 0; i < info.fixedmonster.Count; i++)
         {
             info.fixedmonster[i].timecounting = 0;
@@ -989,7 +988,7 @@ public class Battle
         timemonsterlist = new List<timemonsterStruct>(info.timemonsterlist);
         // The level's preset enemy team is instantiated once at setup.
         GameObject obj = Resources.Load("role/team0" + info.teammonster) as GameObject;
-        GameObject init = Object.Instantiate(obj) as GameObject;
+        Object.Instantiate(obj);
         BattlePanel.GetInstance().RefreshCard();
         BattlePanel.GetInstance().RefreshMpTime(-100, mp);
         rolelist.Clear();

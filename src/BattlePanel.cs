@@ -161,12 +161,12 @@ public class BattlePanel : PanelBase
         // truncates to ints, so 99.7 of 200 shows as 99/200.
         if (type == RoleType.HERO)
         {
-            hpslider01.value = hp / (float)maxhp;
+            hpslider01.value = hp / maxhp;
             hptext01.text = (int)hp + "/" + (int)maxhp;
         }
         else
         {
-            hpslider02.value = hp / (float)maxhp;
+            hpslider02.value = hp / maxhp;
             hptext02.text = (int)hp + "/" + (int)maxhp;
         }
     }

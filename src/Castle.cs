@@ -74,23 +74,23 @@ public class Castle : MonoBehaviour {
 				atttimecounting[i] += Time.deltaTime;
 				if(atttimecounting[i] >= attcd)
 				{
-					float a = 0;
-					float b = 0;
+					float miny = 0;
+					float maxy = 0;
 					// Vertical band per muzzle, lower bound inclusive and upper exclusive: 0
 					// covers [0.33, 10), 1 covers [-10, 10), 2 covers [-10, 0).
 					switch(i)
 					{
 					case 0:
-						a = 0.33f;
-						b = 10;
+						miny = 0.33f;
+						maxy = 10;
 						break;
 					case 1:
-						a = -10;
-						b = 10;
+						miny = -10;
+						maxy = 10;
 						break;
 					case 2:
-						a = -10;
-						b = 0;
+						miny = -10;
+						maxy = 0;
 						break;
 					}
 					Role target = null;
@@ -99,9 +99,9 @@ public class Castle : MonoBehaviour {
 						// Picks the role with the smallest signed y offset from the muzzle, so the
 						// lowest role in the band wins rather than the closest one.
 						float distance = targetlist[j].transform.position.y - paoPos[i].position.y;
-						if(targetlist[j].transform.position.y >= a)
+						if(targetlist[j].transform.position.y >= miny)
 						{
-							if(targetlist[j].transform.position.y < b)
+							if(targetlist[j].transform.position.y < maxy)
 							{
 								if(target == null)
 								{

@@ -89,9 +89,9 @@ public class Role : MonoBehaviour {
 
 	public void MonsterLvAdd(float value)
 	{
-		hp = maxhp = Mathf.FloorToInt((float)maxhp * value);
-		att = Mathf.FloorToInt((float)att * value);
-		def = Mathf.FloorToInt((float)def * value);
+		hp = maxhp = Mathf.FloorToInt(maxhp * value);
+		att = Mathf.FloorToInt(att * value);
+		def = Mathf.FloorToInt(def * value);
 	}
 
 	/// <summary>
@@ -116,14 +116,14 @@ public class Role : MonoBehaviour {
 
 		// Use it once, right after Init, since it builds on the current values and a second call
 		// compounds them.
-		att = Mathf.FloorToInt(((float)att + (float)ai.lv * info.attgrow) * (float)ai.star * modelvalue);
-		hp = maxhp = Mathf.FloorToInt(((float)hp + (float)ai.lv * info.hpgrow) * (float)ai.star * modelvalue);
-		def = Mathf.FloorToInt(((float)def + (float)ai.lv * info.defgrow) * (float)ai.star * modelvalue);
+		att = Mathf.FloorToInt((att + ai.lv * info.attgrow) * ai.star * modelvalue);
+		hp = maxhp = Mathf.FloorToInt((hp + ai.lv * info.hpgrow) * ai.star * modelvalue);
+		def = Mathf.FloorToInt((def + ai.lv * info.defgrow) * ai.star * modelvalue);
 	}
 
 	public void HeroLvStarAdd()
 	{
-		HeroSave info1 = GameManager.GetInstance().GetHeroSaveInfo(info.id);
+		HeroSave save = GameManager.GetInstance().GetHeroSaveInfo(info.id);
 
 		float modelvalue = 1;
 		switch(info.quality)
@@ -139,9 +139,9 @@ public class Role : MonoBehaviour {
 			break;
 		}
 
-		att = Mathf.FloorToInt(((float)att + (float)info1.lv * info.attgrow) * (float)info1.star * modelvalue);
-		hp = maxhp = Mathf.FloorToInt(((float)hp + (float)info1.lv * info.hpgrow) * (float)info1.star * modelvalue);
-		def = Mathf.FloorToInt(((float)def + (float)info1.lv * info.defgrow) * (float)info1.star * modelvalue);
+		att = Mathf.FloorToInt((att + save.lv * info.attgrow) * save.star * modelvalue);
+		hp = maxhp = Mathf.FloorToInt((hp + save.lv * info.hpgrow) * save.star * modelvalue);
+		def = Mathf.FloorToInt((def + save.lv * info.defgrow) * save.star * modelvalue);
 	}
 
 	/// <summary>
@@ -162,7 +162,7 @@ public class Role : MonoBehaviour {
 			modelvalue = 1f;
 			break;
 		}
-		return Mathf.FloorToInt(((float)ri.att + (float)lv * ri.attgrow) * (float)star * modelvalue);
+		return Mathf.FloorToInt((ri.att + lv * ri.attgrow) * star * modelvalue);
 	}
 
 	public static int GetRoleHp(RoleInfo ri, int lv, int star)
@@ -180,7 +180,7 @@ public class Role : MonoBehaviour {
 			modelvalue = 1f;
 			break;
 		}
-		return Mathf.FloorToInt(((float)ri.hp + (float)lv * ri.hpgrow) * (float)star * modelvalue);
+		return Mathf.FloorToInt((ri.hp + lv * ri.hpgrow) * star * modelvalue);
 	}
 
 	public static int GetRoleDef(RoleInfo ri, int lv, int star)
@@ -198,7 +198,7 @@ public class Role : MonoBehaviour {
 			modelvalue = 1f;
 			break;
 		}
-		return Mathf.FloorToInt(((float)ri.def + (float)lv * ri.defgrow) * (float)star * modelvalue);
+		return Mathf.FloorToInt((ri.def + lv * ri.defgrow) * star * modelvalue);
 	}
 
 	/// <summary>
@@ -451,7 +451,7 @@ public class Role : MonoBehaviour {
 			{
 				if(currentanim=="idle" || currentanim=="run")
 				{
-					string a = string.Empty;
+					string anim = string.Empty;
 
 					if(type == RoleType.MONSTER)
 					{
@@ -461,26 +461,26 @@ public class Role : MonoBehaviour {
 						{
 							if(targetrole && Vector2.Distance(transform.position, targetrole.transform.position) <= 2.5f)
 							{
-								a = attanims[Random.Range(0, attanims.Count)];
+								anim = attanims[Random.Range(0, attanims.Count)];
 							}
 							else
 							{
-								a = attanims[Random.Range(1, attanims.Count)];
+								anim = attanims[Random.Range(1, attanims.Count)];
 							}
 						}
 						else
 						{
-							a = attanims[Random.Range(0, attanims.Count)];
+							anim = attanims[Random.Range(0, attanims.Count)];
 						}
 					}
 					else
 					{
-						a = attanims[Random.Range(0, attanims.Count)];
+						anim = attanims[Random.Range(0, attanims.Count)];
 					}
 					
 					attcdcounting = 0;
-					SetAnimation(a, false, true);
-					AddAnimation("idle", getAnimationLength(a));
+					SetAnimation(anim, false, true);
+					AddAnimation("idle", getAnimationLength(anim));
 				}
 			}
 			else
@@ -568,7 +568,7 @@ public class Role : MonoBehaviour {
 	{
 		// The tower hit point is ±4.6 in x. y is 1.75 - 0.7·(1.75 - y), so a role at y = 0 aims at
 		// y ≈ 0.525.
-		float offset = 1.75f - (float)transform.position.y;
+		float offset = 1.75f - transform.position.y;
 		float dis = type==RoleType.HERO ? 4.6f : -4.6f;
 		return new Vector3(dis,1.75f - offset * 0.7f);
 	}
@@ -579,11 +579,11 @@ public class Role : MonoBehaviour {
 		return anim.duration;
 	}
 
-	public void SetAnimation(string n, bool r, bool l)
+	public void SetAnimation(string n, bool restart, bool loop)
 	{
-		// Keeps a running animation from restarting unless r forces it.
-		if(skeleton.state.GetCurrent(0).animation.name != n || r)
-			skeleton.state.SetAnimation(0, n, l );
+		// Keeps a running animation from restarting unless restart forces it.
+		if(skeleton.state.GetCurrent(0).animation.name != n || restart)
+			skeleton.state.SetAnimation(0, n, loop );
 	}
 
 	public void AddAnimation(string n, float time)
@@ -612,15 +612,15 @@ public class Role : MonoBehaviour {
 	//移动到接触目标
 	private bool MovetoTarget(Vector3 target)
 	{
-		float deptes = Mathf.Abs(transform.position.y - target.y);
+		float ydistance = Mathf.Abs(transform.position.y - target.y);
 		// A role is in contact only when it is within attdis and less than 0.5 apart in height.
 		// Near the target's height it moves only sideways.
-		if(Vector2.Distance(transform.position, target) <= attdis && deptes < 0.5f )
+		if(Vector2.Distance(transform.position, target) <= attdis && ydistance < 0.5f )
 		{
 			return true;
 		}
 		Vector3 dir = (target - transform.position).normalized;
-		if(deptes < 0.5f )
+		if(ydistance < 0.5f )
 		{
 			dir = new Vector3(dir.x, 0);
 		}
