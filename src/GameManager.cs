@@ -277,8 +277,8 @@ public class GameManager
 	/// </summary>
 	public List<rankuiinfo> GetTop10List()
 	{
-		int myrankpos = 0;
-		bool myrankposbool = false;
+		int aiindex = 0;
+		bool playeradded = false;
 		
 		List<rankuiinfo> list = new List<rankuiinfo>();
 		for (int i = 0; i < 10; i++)
@@ -287,21 +287,21 @@ public class GameManager
 			
 			info.id = i + 1;
 			
-			if (myrankpos < localdata.ais.Count)
+			if (aiindex < localdata.ais.Count)
 			{
-				if (!myrankposbool && savedata.account.rank > localdata.ais[myrankpos].rank)
+				if (!playeradded && savedata.account.rank > localdata.ais[aiindex].rank)
 				{
-					myrankposbool = true;
+					playeradded = true;
 					info.name = savedata.account.nickname;
 					info.rank = savedata.account.rank;
 					list.Add(info);
 				}
 				else
 				{
-					info.name = localdata.ais[myrankpos].name;
-					info.rank = localdata.ais[myrankpos].rank;
+					info.name = localdata.ais[aiindex].name;
+					info.rank = localdata.ais[aiindex].rank;
 					list.Add(info);
-					myrankpos ++;
+					aiindex ++;
 				}
 			}
 			else
@@ -704,17 +704,17 @@ public class GameManager
 	/// </summary>
 	public int GetHeroLvByTime(int lv, int targetlv, float min)
 	{
-		int index = lv;
-		float frontmin = min;
+		int reachedlv = lv;
+		float leftmin = min;
 		for (int i = lv - 1; i < targetlv - 1; i++)
 		{
-			if (frontmin >= localdata.heroupdateinfos[i].time)
+			if (leftmin >= localdata.heroupdateinfos[i].time)
 			{
-				frontmin -= localdata.heroupdateinfos[i].time;
-				index ++;
+				leftmin -= localdata.heroupdateinfos[i].time;
+				reachedlv ++;
 			}
 		}
-		return index;
+		return reachedlv;
 	}
 
 
@@ -814,15 +814,15 @@ public class GameManager
 	/// </summary>
 	public int GetLevelRecord()
 	{
-		int rcd = 0;
+		int maxid = 0;
 		for (int i = 0; i < savedata.levelsaves.Count; i++)
 		{
-			if (savedata.levelsaves[i].id >= rcd)
+			if (savedata.levelsaves[i].id >= maxid)
 			{
-				rcd = savedata.levelsaves[i].id;
+				maxid = savedata.levelsaves[i].id;
 			}
 		}
-		return rcd + 1;
+		return maxid + 1;
 	}
 	
 	
@@ -1871,9 +1871,9 @@ public class GameManager
 			savedata.account.diamond = q.GetInteger("Diamond");
 			savedata.account.nickname = q.GetString("NickName");
 			savedata.account.logindate = q.GetString("LoginDate");
-			string instr = q.GetString("Lead");
+			string leadstr = q.GetString("Lead");
 			
-			string[] list = instr.Split(',');
+			string[] list = leadstr.Split(',');
 			// Always produces exactly 3 lead slots, padding missing ones with 0.
 			for (int i = 0; i < 3; i++)
 			{
@@ -2107,13 +2107,13 @@ public class GameManager
 	/// The store is capped by the factory row whose id equals the player's top rank, so that row
 	/// must exist.
 	/// </summary>
-	public void AddCoinFactorySave(int num)
+	public void AddCoinFactorySave(int count)
 	{
 		CoinFactorySave save = savedata.coinfactorysave;
-		if (num > 0 && save != null)
+		if (count > 0 && save != null)
 		{
 			CoinFacInfo info = GetCoinFacInfoById(savedata.account.toprank);
-			save.coinsavings += num;
+			save.coinsavings += count;
 			if (save.coinsavings > info.maxcoin)
 			{
 				save.coinsavings = info.maxcoin;
@@ -2555,23 +2555,18 @@ public class GameManager
 	 * 获取安卓压缩包中的数据库文件
 	 */
 	private byte[] DatabaseData(String filename) {
-		byte[] databaseContent = null;
 		String dbpath = BundleDataPath(filename);
 		WWW www = new WWW(dbpath);
 		// Blocks the main thread until the read finishes. Reading through WWW lets the same code
 		// reach StreamingAssets inside the Android package.
 		while (!www.isDone) { }
 		
-		databaseContent = www.bytes;
-		return databaseContent;
+		return www.bytes;
 	}
 	
 	public string BundleDataPath(String filename){
 		
-		string tempStr = string.Empty;
-		tempStr = Path.Combine(Application.streamingAssetsPath , filename);
-		
-		return tempStr;
+		return Path.Combine(Application.streamingAssetsPath , filename);
 	}
 	
 	/// <summary>
