@@ -44,17 +44,17 @@ public class HeroPanel : PanelBase {
 
     public void Init(Transform t) {
         transform = t;
-        MonoComponent monot = transform.gameObject.AddComponent<MonoComponent>();
-        monot.OnFixedUpdate = FixedUpdate;
+        MonoComponent mono = transform.gameObject.AddComponent<MonoComponent>();
+        mono.OnFixedUpdate = FixedUpdate;
         rect = t.FindChild("scroll").GetComponent<ScrollRect>();
 
         t.FindChild("CloseBtn").GetComponent<Button>().onClick.AddListener(Close);
 
         Transform grid = t.FindChild("scroll/grid");
         foreach(Transform child in grid) {
-            heroiconUI herouit = new heroiconUI();
-            herouit.Init(child);
-            herolist.Add(herouit);
+            heroiconUI item = new heroiconUI();
+            item.Init(child);
+            herolist.Add(item);
         }
 
         Transform detail = t.FindChild("detail");
@@ -78,8 +78,8 @@ public class HeroPanel : PanelBase {
     void ChangeScrollPos(int idx, bool reset) {
         ControlUITV ctrl = transform.GetComponent<ControlUITV>();
         
-        int temp = (idx - 1) / ctrl.XCount + ctrl.XCount * 2;
-        if(idx <= ctrl.XCount || (temp <= ctrl.buttons.Length && ctrl.buttons[temp - 1].gameObject.activeSelf)) {
+        int btnindex = (idx - 1) / ctrl.XCount + ctrl.XCount * 2;
+        if(idx <= ctrl.XCount || (btnindex <= ctrl.buttons.Length && ctrl.buttons[btnindex - 1].gameObject.activeSelf)) {
             targetY = (int) (127.35f + (idx - 1) / ctrl.XCount * 125);
             if(reset) {
                 rect.content.localPosition = new Vector2(-388, targetY);
@@ -130,12 +130,12 @@ public class HeroPanel : PanelBase {
                 attdisText.text = "近战";
             }
 
-            string heroraceid = "hero0" + save.id + "-" + save.star;
-            GameObject prefab = Resources.Load("role/"+ heroraceid) as GameObject;
+            string resname = "hero0" + save.id + "-" + save.star;
+            GameObject prefab = Resources.Load("role/"+ resname) as GameObject;
             if(prefab != null) {
                 GameObject role = GameObject.Instantiate(prefab) as GameObject;
                 role.transform.SetParent(transform.FindChild("detail"));
-				role.name = heroraceid;
+				role.name = resname;
                 role.transform.localPosition = new Vector3(-185, 58, 0);
                 role.transform.localScale = Vector3.one;
                 role.transform.localScale = new Vector3(160, 160, 1);

@@ -134,12 +134,12 @@ public class PubItem
 
                     go.transform.SetParent(heroIconUi.transform);
                     go.name = heroname;
-                    go.transform.localPosition = new Vector3(0 + info.uioffset, -48, 0);
+                    go.transform.localPosition = new Vector3(info.uioffset, -48, 0);
                     go.transform.localScale = Vector3.one;
                     go.transform.FindChild("New SkeletonAnimation").transform.localScale = new Vector3(50, 50, 1);
                     // A time scale of zero freezes the animation at its first pose.
                     go.transform.FindChild("New SkeletonAnimation").GetComponent<SkeletonAnimation>().timeScale = 0;
-                    HeroObj = go; ;
+                    HeroObj = go;
                 }
             
         }

@@ -76,7 +76,7 @@ public class PubPanel : PanelBase {
     {
         // Runs before the panel is shown so expired offers are rerolled before UpdateData fills the
         // slots. The result is unused; checkrefresh always returns false.
-        bool refreshed = checkrefresh();
+        checkrefresh();
         base.Show(b);
         if(b)
         {
@@ -214,20 +214,20 @@ public class PubPanel : PanelBase {
             // 1.
             for (int i = 0; i < Enum.GetValues(typeof(Quality)).Length; i++)
             {
-                List<RoleInfo> questlist = GameManager.GetInstance().GetHeroInfoByQuality((Quality)(i + 1));
-                if (questlist.Count > 0)
+                List<RoleInfo> qualitylist = GameManager.GetInstance().GetHeroInfoByQuality((Quality)(i + 1));
+                if (qualitylist.Count > 0)
                 {
                     int[] finallist = new int[2] { -1, -1 };
                     // With more than 2 heroes of a quality, 2 distinct indices are drawn, retrying
                     // on a repeat. The -1 starting value can never match an index.
-                    if (questlist.Count > 2)
+                    if (qualitylist.Count > 2)
                     {
                         for (int j = 0; j < 2; j++)
                         {
-                            int index = UnityEngine.Random.Range(0, questlist.Count);
+                            int index = UnityEngine.Random.Range(0, qualitylist.Count);
                             while (System.Array.IndexOf(finallist, index) != -1)
                             {
-                                index = UnityEngine.Random.Range(0, questlist.Count);
+                                index = UnityEngine.Random.Range(0, qualitylist.Count);
                             }
                             finallist[j] = index;
                         }
@@ -236,7 +236,7 @@ public class PubPanel : PanelBase {
                     {
                         // With 1 or 2 heroes, all of them are offered; a single hero leaves the
                         // second slot at -1.
-                        for (int j = 0; j < questlist.Count; j++)
+                        for (int j = 0; j < qualitylist.Count; j++)
                         {
                             finallist[j] = j;
                         }
@@ -248,9 +248,9 @@ public class PubPanel : PanelBase {
                     }
                     else if (i + 1 == (int)Quality.NORMAL && GameManager.GetInstance().guiding)
                     {
-                        for (int j = 0; j < questlist.Count; j++)
+                        for (int j = 0; j < qualitylist.Count; j++)
                         {
-                            if (questlist[j].id == 2)
+                            if (qualitylist[j].id == 2)
                             {
                                 finallist[1] = j;
                             }
@@ -260,9 +260,9 @@ public class PubPanel : PanelBase {
                     {
                         if (index >= 0)
                         {
-                            RoleInfo info1 = questlist[index];
+                            RoleInfo info = qualitylist[index];
                             PubSave pubsave = new PubSave();
-                            pubsave.id = info1.id;
+                            pubsave.id = info.id;
                             pubsave.refreshTime = System.DateTime.Now;
                             pubsave.buytime = 0;
                             GameManager.GetInstance().savedata.pubsaves.Add(pubsave);
@@ -276,9 +276,9 @@ public class PubPanel : PanelBase {
             {
                 for (int jj = ii; jj < GameManager.GetInstance().savedata.pubsaves.Count - 1; jj++)
                 {
-                    RoleInfo ii1 = GameManager.GetInstance().GetHeroInfo(GameManager.GetInstance().savedata.pubsaves[jj].id);
-                    RoleInfo ii2 = GameManager.GetInstance().GetHeroInfo(GameManager.GetInstance().savedata.pubsaves[jj + 1].id);
-                    if ((int)ii1.quality > (int)ii2.quality)
+                    RoleInfo info1 = GameManager.GetInstance().GetHeroInfo(GameManager.GetInstance().savedata.pubsaves[jj].id);
+                    RoleInfo info2 = GameManager.GetInstance().GetHeroInfo(GameManager.GetInstance().savedata.pubsaves[jj + 1].id);
+                    if (info1.quality > info2.quality)
                     {
                         PubSave pubsave = GameManager.GetInstance().savedata.pubsaves[jj];
                         GameManager.GetInstance().savedata.pubsaves[jj] = GameManager.GetInstance().savedata.pubsaves[jj + 1];
@@ -291,22 +291,21 @@ public class PubPanel : PanelBase {
         }
         else
         {
-            bool beroll = false;
+            bool rerolled = false;
             for (int i = 0; i < GameManager.GetInstance().savedata.pubsaves.Count; i++)
             {
                 // A bought slot, or one whose hero the player already owns, is replaced by an
                 // unoffered hero of the same quality. If there is none, the slot stays as it is.
                 if (GameManager.GetInstance().savedata.pubsaves[i].buytime > 0 || GameManager.GetInstance().GetHeroSaveInfo(GameManager.GetInstance().savedata.pubsaves[i].id) != null)
                 {
-                    beroll = true;
+                    rerolled = true;
                     RoleInfo tempinfo = GameManager.GetInstance().GetHeroInfo(GameManager.GetInstance().savedata.pubsaves[i].id);
                     List<RoleInfo> templist = GameManager.GetInstance().GetHeroInfoByQuality(tempinfo.quality);
                     for (int j = 0; j < templist.Count; j++)
                     {
                         // Excludes heroes already on offer. RemoveAt is followed by j-- so the
                         // next element is not skipped.
-                        PubSave tempsave = GameManager.GetInstance().GetPubSaveByID(templist[j].id);
-                        if (tempsave != null)
+                        if (GameManager.GetInstance().GetPubSaveByID(templist[j].id) != null)
                         {
                             templist.RemoveAt(j);
                             j--;
@@ -338,15 +337,15 @@ public class PubPanel : PanelBase {
                     }
                 }
             }
-            if (beroll)
+            if (rerolled)
             {
                 for (int ii = 0; ii < GameManager.GetInstance().savedata.pubsaves.Count; ii++)
                 {
                     for (int jj = ii; jj < GameManager.GetInstance().savedata.pubsaves.Count - 1; jj++)
                     {
-                        RoleInfo ii1 = GameManager.GetInstance().GetHeroInfo(GameManager.GetInstance().savedata.pubsaves[jj].id);
-                        RoleInfo ii2 = GameManager.GetInstance().GetHeroInfo(GameManager.GetInstance().savedata.pubsaves[jj + 1].id);
-                        if ((int)ii1.quality > (int)ii2.quality)
+                        RoleInfo info1 = GameManager.GetInstance().GetHeroInfo(GameManager.GetInstance().savedata.pubsaves[jj].id);
+                        RoleInfo info2 = GameManager.GetInstance().GetHeroInfo(GameManager.GetInstance().savedata.pubsaves[jj + 1].id);
+                        if (info1.quality > info2.quality)
                         {
                             PubSave pubsave = GameManager.GetInstance().savedata.pubsaves[jj];
                             GameManager.GetInstance().savedata.pubsaves[jj] = GameManager.GetInstance().savedata.pubsaves[jj + 1];
@@ -792,8 +791,8 @@ public class RobPanel : PanelBase
         // castlelv is expected to hold at least 3 levels: health, defense and attack.
         for (int i = 0; i < 3; i++)
         {
-            CastleInfo ifo = GameManager.GetInstance().GetCastleInfo(currentAI.castlelv[i]);
-            castlelist.Add(ifo);
+            CastleInfo castleinfo = GameManager.GetInstance().GetCastleInfo(currentAI.castlelv[i]);
+            castlelist.Add(castleinfo);
         }
         castleblue[0].text = "等级" + currentAI.castlelv[0] + " 生命:" + castlelist[0].def1;
         castleblue[1].text = "等级" + currentAI.castlelv[1] + " 防御:" + castlelist[1].def2;
@@ -806,9 +805,9 @@ public class RobPanel : PanelBase
         nameText.text = currentAI.name;
         percentText.text = currentAI.winper + "%";
         heroui.Refresh(info);
-        RankInfo ranki = GameManager.GetInstance().GetRankInfo(currentAI.rank);
-        rankText.text = ranki.name + string.Empty;
-        rankImage.sprite = GameManager.GetInstance().GetSprite("UI/rank/" + ranki.pic);
+        RankInfo rankinfo = GameManager.GetInstance().GetRankInfo(currentAI.rank);
+        rankText.text = rankinfo.name + string.Empty;
+        rankImage.sprite = GameManager.GetInstance().GetSprite("UI/rank/" + rankinfo.pic);
         coinText.text = currentAI.coin + string.Empty;
         countText.text = "今日挑战次数:" + GameManager.GetInstance().savedata.account.robcount + "/5";
     }

@@ -73,8 +73,7 @@ public class TrainPanel : PanelBase
 				// empty. The hit-effect handler is attached only on that pass.
 				if(h.attanims.Count == 0)
 				{
-					RoleInfo tempinfo = GameManager.GetInstance().GetHeroInfo(GameManager.GetInstance().savedata.trainsave.heroid);
-					h.info = tempinfo;
+					h.info = GameManager.GetInstance().GetHeroInfo(GameManager.GetInstance().savedata.trainsave.heroid);
 					h.InitSelf(RoleType.HERO);
 
 					h.skeleton.state.Event += PlayHitFx;
@@ -213,12 +212,12 @@ public class TrainPanel : PanelBase
         tf.FindChild("UpdateBtn").GetComponent<Button>().onClick.AddListener(UpdateTrainBtn);
         tf.FindChild("ing/OverBtn").GetComponent<Button>().onClick.AddListener(OverBtn);
 
-		Transform t0 = t.FindChild("LvPanel");
-		traintimeText = t0.FindChild("ing/time").GetComponent<Text>();
-		trainslider = t0.FindChild("ing/Fill").GetComponent<Image>();
-		trainlvText = t0.FindChild("ing/lv").GetComponent<Text>();
-		finishbtn = t0.FindChild("ing/FinishBtn");
-		overbtn = t0.FindChild("ing/OverBtn");
+		Transform lvpanel = t.FindChild("LvPanel");
+		traintimeText = lvpanel.FindChild("ing/time").GetComponent<Text>();
+		trainslider = lvpanel.FindChild("ing/Fill").GetComponent<Image>();
+		trainlvText = lvpanel.FindChild("ing/lv").GetComponent<Text>();
+		finishbtn = lvpanel.FindChild("ing/FinishBtn");
+		overbtn = lvpanel.FindChild("ing/OverBtn");
 		finishbtn.GetComponent<Button>().onClick.AddListener(FinishBtn);
 		overbtn.GetComponent<Button>().onClick.AddListener(LvOverBtn);
     }
@@ -290,7 +289,7 @@ public class TrainPanel : PanelBase
         Text nextlv = nexttf.FindChild("lv").GetComponent<Text>();
 
         Transform tfbtn = tf.FindChild("UpdateBtn");
-        Transform tfbtn1 = ingtf.FindChild("OverBtn");
+        Transform tfoverbtn = ingtf.FindChild("OverBtn");
         Text pricetxt = tfbtn.FindChild("price").GetComponent<Text>();
         Image moneyicon = tfbtn.FindChild("Image").GetComponent<Image>();
 
@@ -335,10 +334,10 @@ public class TrainPanel : PanelBase
 			currenttf.gameObject.SetActive (false);
             // The saved updatetime holds the finish moment.
             targettime = DateTime.Parse(updatetime);
-            tfbtn1.FindChild("price").GetComponent<Text>().text = info.quickprice + "";
+            tfoverbtn.FindChild("price").GetComponent<Text>().text = info.quickprice + "";
             timeText.text = "";
             tfbtn.gameObject.SetActive(false);
-			ctr.buttons[0] = tfbtn1.GetComponent<TVBtn> ();
+			ctr.buttons[0] = tfoverbtn.GetComponent<TVBtn> ();
         }
 		ctr.refresh ();
     }
@@ -701,8 +700,8 @@ public class TrainPanel : PanelBase
 			Transform next = tfpre.FindChild("next");
 			Image quality = current.FindChild("quality").GetComponent<Image>();
 			Image quality1 = next.FindChild("quality").GetComponent<Image>();
-			Text lv1 = current.FindChild("lv").GetComponent<Text>();
-			Text lv0 =  next.FindChild("lv").GetComponent<Text>();
+			Text currentlv = current.FindChild("lv").GetComponent<Text>();
+			Text nextlv =  next.FindChild("lv").GetComponent<Text>();
 			Text att = current.FindChild ("att").GetComponent<Text> ();
 			Text hp = current.FindChild ("hp").GetComponent<Text> ();
 			Text def = current.FindChild ("def").GetComponent<Text> ();
@@ -739,17 +738,17 @@ public class TrainPanel : PanelBase
                 current.localPosition = new Vector3(-15, 0);
                 maxtxt.text = "";
 				next.gameObject.SetActive (true);
-				int lv00 = 100;
+				int targetlv = 100;
 				// This uses the same +5, capped at 100, target rule as TrainYes.
 				if ((100 - save.lv) > 5) {
-					lv00 = save.lv + 5;
+					targetlv = save.lv + 5;
 				}
-				lv0.text = "" + lv00;
-					hp1.text = Role.GetRoleHp(info, lv00, save.star) + "";
-					att1.text = Role.GetRoleAtt(info, lv00, save.star) + "";
-					def1.text = Role.GetRoleDef(info, lv00, save.star) + "";
+				nextlv.text = "" + targetlv;
+					hp1.text = Role.GetRoleHp(info, targetlv, save.star) + "";
+					att1.text = Role.GetRoleAtt(info, targetlv, save.star) + "";
+					def1.text = Role.GetRoleDef(info, targetlv, save.star) + "";
 			}
-			lv1.text = "" + save.lv;
+			currentlv.text = "" + save.lv;
 			hp.text = Role.GetRoleHp(info, save.lv, save.star) + "";
 				att.text = Role.GetRoleAtt(info, save.lv, save.star) + "";
 				def.text = Role.GetRoleDef(info, save.lv, save.star) + "";
@@ -757,7 +756,7 @@ public class TrainPanel : PanelBase
 			quality1.sprite = GameManager.GetInstance ().GetSprite ("UI/heroquality/" + info.quality);
 			quality.SetNativeSize ();
 			quality1.SetNativeSize ();
-			quality2.sprite = quality2.sprite = GameManager.GetInstance ().GetSprite ("UI/heroquality/" + info.quality);
+			quality2.sprite = GameManager.GetInstance ().GetSprite ("UI/heroquality/" + info.quality);
 			quality2.SetNativeSize ();
 
 		}
@@ -768,10 +767,9 @@ public class TrainPanel : PanelBase
 	{
 		if (GameManager.GetInstance ().savedata.trainsave.heroid != 0) {
 			TimeSpan span = targettraintime - DateTime.Now;
-			int lv = herosave.lv;
 			// The level reached so far is granted. Stopping early keeps partial progress, and if
 			// no level was gained the training just ends.
-			lv = GameManager.GetInstance ().GetHeroLvByTime (herosave.lv, GameManager.GetInstance().savedata.trainsave.targetlv, trainneedtime - (float)span.TotalMinutes);
+			int lv = GameManager.GetInstance ().GetHeroLvByTime (herosave.lv, GameManager.GetInstance().savedata.trainsave.targetlv, trainneedtime - (float)span.TotalMinutes);
 			UIControl.GetInstance ().closeUI (transform.FindChild ("LvPanel").gameObject);
 			transform.FindChild ("ChooseHero").gameObject.SetActive (true);
 			UIControl.GetInstance ().addUI (transform.FindChild ("ChooseHero").gameObject);
@@ -821,7 +819,6 @@ public class TrainPanel : PanelBase
 	public void LvOverByGuide()
 	{
 		int oldlv = herosave.lv;
-		int lv = GameManager.GetInstance().savedata.trainsave.targetlv;
 		GameManager.GetInstance().UpToLvHeroSave(GameManager.GetInstance().savedata.trainsave.heroid, GameManager.GetInstance().savedata.trainsave.targetlv);
 		GameManager.GetInstance().SetTrainOver();
 		UIControl.GetInstance().closeUI(transform.FindChild ("LvPanel").gameObject);
@@ -887,9 +884,9 @@ public class TrainPanel : PanelBase
 		RoleInfo info = GameManager.GetInstance().GetHeroInfo(GameManager.GetInstance().savedata.trainsave.heroid);
 		Transform tf = transform.FindChild ("LvPanel");
 		tf.FindChild ("pre").gameObject.SetActive (false);
-		Transform tf1 = tf.FindChild ("ing");
-		tf1.gameObject.SetActive (true);
-		Image quality = tf1.FindChild ("quality").GetComponent<Image> ();
+		Transform ingtf = tf.FindChild ("ing");
+		ingtf.gameObject.SetActive (true);
+		Image quality = ingtf.FindChild ("quality").GetComponent<Image> ();
 		quality.sprite = GameManager.GetInstance ().GetSprite ("UI/heroquality/" + info.quality);
 		quality.SetNativeSize ();
 		if (GameManager.GetInstance ().savedata.trainsave.heroid != 0) {
