@@ -163,13 +163,13 @@ public class ArenaPanel:PanelBase
         transform.FindChild("RankPanel").gameObject.SetActive(true);
         // Rows are filled by position. With a five-entry list and ten rows, rows 6 to 10 get null
         // and rankui.Refresh hides them.
-        List<rankuiinfo> list1 = GameManager.GetInstance().GetTop10List();
+        List<rankuiinfo> top10infos = GameManager.GetInstance().GetTop10List();
         for (int i = 0; i < top10list.Count; i++)
         {
 
-            if (i < list1.Count)
+            if (i < top10infos.Count)
             {
-                top10list[i].Refresh(list1[i], 1);
+                top10list[i].Refresh(top10infos[i], 1);
             }
             else
             {
@@ -178,12 +178,12 @@ public class ArenaPanel:PanelBase
         }
 
         // Type 2 makes rankui highlight the row whose name matches the player's nickname.
-        List<rankuiinfo> list2 = GameManager.GetInstance().GetMyRankList();
+        List<rankuiinfo> myrankinfos = GameManager.GetInstance().GetMyRankList();
         for (int i = 0; i < mylist.Count; i++)
         {
-            if (i < list2.Count)
+            if (i < myrankinfos.Count)
             {
-                mylist[i].Refresh(list2[i],2);
+                mylist[i].Refresh(myrankinfos[i],2);
             }
             else
             {
@@ -229,12 +229,12 @@ public class ArenaPanel:PanelBase
         myrankImage.SetNativeSize();
         myrankText.text = myinfo.name;
         myNameText.text = GameManager.GetInstance().savedata.account.nickname;
-        int myrandomstar = GameManager.GetInstance().savedata.account.rankstar;
+        int mystar = GameManager.GetInstance().savedata.account.rankstar;
         // Stars are lit for indices below the saved star count. With rankstar 2 and three star
         // objects, the first two are on.
         for (int i = 0; i < mystarlist.Count; i++)
         {
-            if (i < myrandomstar)
+            if (i < mystar)
             {
                 mystarlist[i].SetActive(true);
             }

@@ -321,10 +321,10 @@ public class WinPanel:PanelBase
 		{
 			starlist.Add(tff.GetComponent<Image>());
 		}
-		Transform tf2=t.FindChild("condition");
+		Transform conditiontf=t.FindChild("condition");
 		for(int i=0;i<2;i++)
 		{
-			Transform mi=tf2.FindChild("mission"+(i+1));
+			Transform mi=conditiontf.FindChild("mission"+(i+1));
 			battlemissionUI bmUI=new battlemissionUI();
 			bmUI.Init(mi);
 			missions.Add(bmUI);
@@ -781,15 +781,15 @@ public class CastleUpPanel:PanelBase
 		CastleSave csdata=GameManager.GetInstance().savedata.castlesaves[0];
 		CastleInfo csinfo=GameManager.GetInstance().GetCastleInfo(csdata.lv);
 
-		CastleInfo csinfo2=GameManager.GetInstance().GetCastleInfo(csinfo.id+1);
-		if(csinfo2!=null)
+		CastleInfo nextinfo=GameManager.GetInstance().GetCastleInfo(csinfo.id+1);
+		if(nextinfo!=null)
 		{
 			if(GameManager.GetInstance().IsMoneyEnough(csinfo.pricetype,csinfo.price,true))
 			{
 					SoundManager.PlaySound("starup");
 					NoticeUI.GetInstance().Refresh("升级成功");
-					Debug.Log("升级 Def1 "+csinfo2.id);
-					GameManager.GetInstance().upToLvCastle(1,csinfo2.id);
+					Debug.Log("升级 Def1 "+nextinfo.id);
+					GameManager.GetInstance().upToLvCastle(1,nextinfo.id);
 
 				// Re-reads the save data so the new level and price appear immediately.
 				RefreshAll();
@@ -807,15 +807,15 @@ public class CastleUpPanel:PanelBase
 		CastleSave csdata=GameManager.GetInstance().savedata.castlesaves[1];
 		CastleInfo csinfo=GameManager.GetInstance().GetCastleInfo(csdata.lv);
 		
-		CastleInfo csinfo2=GameManager.GetInstance().GetCastleInfo(csinfo.id+1);
-		if(csinfo2!=null)
+		CastleInfo nextinfo=GameManager.GetInstance().GetCastleInfo(csinfo.id+1);
+		if(nextinfo!=null)
 		{
 			if(GameManager.GetInstance().IsMoneyEnough(csinfo.pricetype,csinfo.price,true))
 			{
 					SoundManager.PlaySound("starup");
 					NoticeUI.GetInstance().Refresh("升级成功");
-					Debug.Log("升级 Def2 "+csinfo2.id);
-					GameManager.GetInstance().upToLvCastle(2,csinfo2.id);
+					Debug.Log("升级 Def2 "+nextinfo.id);
+					GameManager.GetInstance().upToLvCastle(2,nextinfo.id);
 
 				RefreshAll();
 			}
@@ -834,15 +834,15 @@ public class CastleUpPanel:PanelBase
 		CastleSave csdata=GameManager.GetInstance().savedata.castlesaves[2];
 		CastleInfo csinfo=GameManager.GetInstance().GetCastleInfo(csdata.lv);
 		
-		CastleInfo csinfo2=GameManager.GetInstance().GetCastleInfo(csinfo.id+1);
-		if(csinfo2!=null)
+		CastleInfo nextinfo=GameManager.GetInstance().GetCastleInfo(csinfo.id+1);
+		if(nextinfo!=null)
 		{
 			if(GameManager.GetInstance().IsMoneyEnough(csinfo.pricetype,csinfo.price,true))
 			{
 					SoundManager.PlaySound("starup");
 					NoticeUI.GetInstance().Refresh("升级成功");
-					Debug.Log("升级 Att "+csinfo2.id);
-					GameManager.GetInstance().upToLvCastle(3,csinfo2.id);
+					Debug.Log("升级 Att "+nextinfo.id);
+					GameManager.GetInstance().upToLvCastle(3,nextinfo.id);
 
 				RefreshAll();
 			}

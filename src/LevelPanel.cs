@@ -285,7 +285,6 @@ public class LevelPanel : PanelBase
     /// </summary>
     public void OnChooseBigLevel(int idx,bool reset)
     {
-        ControlUITV control = transform.GetComponent<ControlUITV>();
         if (idx >= 4||reset)
         {
             int tmp = idx - 4;
@@ -345,12 +344,12 @@ public class BiglvBtn : PanelBase
         lockobj = t.FindChild("lock").gameObject;
         nameText = t.FindChild("name").GetComponent<Text>();
         starcountText = t.FindChild("starcount").GetComponent<Text>();
-        getlevelname(id);
+        setlevelname(id);
         t.GetComponent<TVBtn>().tvonchoose = OnChoose;
         t.GetComponent<Button>().onClick.AddListener(OnClick);
         RefreshStar();
     }
-    private void getlevelname(int id)
+    private void setlevelname(int id)
     {
         switch (id)
         {
@@ -414,7 +413,7 @@ public class BiglvBtn : PanelBase
             transform.FindChild("starcount").gameObject.SetActive(true);
             transform.FindChild("icon").GetComponent<Image>().color = Color.white;
             transform.FindChild("baoxiangbtn").gameObject.SetActive(true);
-            getlevelname(levelid);
+            setlevelname(levelid);
             int nowstar = GameManager.GetInstance().GetLevelChapterStar(levelid);
             starcountText.text = nowstar.ToString() + "/" + (20*3);
         }
@@ -563,55 +562,55 @@ public class boxBtn : PanelBase
     {
         List<int> statlist = GameManager.GetInstance().GetLevelStarRewardSave(levelid);
         int current = GameManager.GetInstance().GetLevelChapterStar(levelid);
-        int ret = 3;
+        int boxstate = 3;
         if (statlist == null)
         {
             if (current >= 10)
             {
-                ret = 2;
+                boxstate = 2;
             }
             else
             {
-                ret = 1;
+                boxstate = 1;
             }
         }
         else
         {
             for (int i = 0; i < statlist.Count; i++)
             {
-                int rew = 1;
+                int needstar = 1;
                 switch (i + 1)
                 {
                     case 1:
-                        rew = 10;
+                        needstar = 10;
                         break;
                     case 2:
-                        rew = 30;
+                        needstar = 30;
                         break;
                     case 3:
-                        rew = 60;
+                        needstar = 60;
                         break;
                 }
                 if (statlist[i] == 0)
                 {
-                    if (current >= rew)
+                    if (current >= needstar)
                     {
-                        ret = 2;
+                        boxstate = 2;
                         break;
                     }
                     else
                     {
-                        ret = 1;
+                        boxstate = 1;
                     }
                 }
                 
             }
         }
-        if (ret == 1)
+        if (boxstate == 1)
         {
             skeleton.state.SetAnimation(0, "idle", true);
         }
-        else if (ret == 2)
+        else if (boxstate == 2)
         {
             skeleton.state.SetAnimation(0, "tips", true);
         }

@@ -64,15 +64,15 @@ public class PreparePanel : PanelBase
     /// </summary>
     private void ChangeScrollPos(int idx, bool reset)
     {
-        ControlUITV ourcescroll = transform.FindChild("ChooseHero").GetComponent<ControlUITV>();
+        ControlUITV xuitv = transform.FindChild("ChooseHero").GetComponent<ControlUITV>();
         // Last button of the row after idx's, e.g. XCount 4 and idx 9 give 8 + 8 = 16, the button
         // whose activity is checked.
-        int lastxidx = ((idx - 1) / ourcescroll.XCount * ourcescroll.XCount + ourcescroll.XCount * 2);
-        if (idx <= ourcescroll.XCount || (lastxidx <= ourcescroll.buttons.Length && ourcescroll.buttons[lastxidx - 1].gameObject.activeSelf))
+        int lastxidx = ((idx - 1) / xuitv.XCount * xuitv.XCount + xuitv.XCount * 2);
+        if (idx <= xuitv.XCount || (lastxidx <= xuitv.buttons.Length && xuitv.buttons[lastxidx - 1].gameObject.activeSelf))
         {
             // Each row is 125 units tall from a 127.35 offset, e.g. idx 5 with XCount 4 gives 127
             // + 125 = 252 after truncation.
-            targetY = (int)(127.35f + ((idx - 1) / ourcescroll.XCount) * 125);
+            targetY = (int)(127.35f + ((idx - 1) / xuitv.XCount) * 125);
             if (reset)
             {
                 rect.content.localPosition = new Vector2(-388, targetY);
@@ -220,18 +220,18 @@ public class PreparePanel : PanelBase
         // Snaps straight to the top row instead of easing there.
         ChangeScrollPos(1, true);
         currentchoose = teamid;
-        List<HeroSave> herolist = GameManager.GetInstance().GetMyHeroList();
-        herolist.Sort(new HeroComparer());
+        List<HeroSave> myheros = GameManager.GetInstance().GetMyHeroList();
+        myheros.Sort(new HeroComparer());
 
-        for (int i = 0; i < this.herolist.Count; i++)
+        for (int i = 0; i < herolist.Count; i++)
         {
-            if (i < herolist.Count)
+            if (i < myheros.Count)
             {
-                this.herolist[i].Rfresh(herolist[i]);
+                herolist[i].Rfresh(myheros[i]);
             }
             else
             {
-                this.herolist[i].Rfresh(null);
+                herolist[i].Rfresh(null);
             }
         }
         transform.FindChild("ChooseHero").gameObject.SetActive(true);
@@ -378,7 +378,7 @@ public class teamUI:PanelBase
                 }
             }
             nameText.text = info.name;
-            di.sprite = GameManager.GetInstance().GetSprite("UI/battle/"+((int)info.quality)*1);
+            di.sprite = GameManager.GetInstance().GetSprite("UI/battle/"+(int)info.quality);
             HeroSave save = GameManager.GetInstance().GetHeroSaveInfo(info.id);
             lvText.text = string.Empty+save.lv;
         }
@@ -431,7 +431,7 @@ public class heroprepareUI
             onBattle = GameManager.GetInstance().IsOnBattle(save.id) != 0 ? true : false;
             transform.gameObject.SetActive(true);
             RoleInfo info=GameManager.GetInstance().GetHeroInfo(save.id);
-            di.sprite = GameManager.GetInstance().GetSprite("UI/battle/" + ((int)info.quality) * 1);
+            di.sprite = GameManager.GetInstance().GetSprite("UI/battle/" + (int)info.quality);
             nameText.text =info.name;
             lvText.text = string.Empty+save.lv;
             icon.sprite = GameManager.GetInstance().GetSprite("UI/heroicon/"+info .id);
