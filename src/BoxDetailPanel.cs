@@ -39,25 +39,25 @@ public class BoxDetailPanel : PanelBase
     /// </summary>
     private void TakeReward(int id)
     {
-        int max = GameManager.GetInstance().GetLevelChapterStar(this.levelid);
+        int nowstar = GameManager.GetInstance().GetLevelChapterStar(this.levelid);
 
-        int min = 1;
+        int needstar = 1;
         // Chest thresholds are 10, 30 and 60 chapter stars for chests 1 to 3; these must match the
         // thresholds in Refresh.
         switch (id)
         {
             case 1:
-                min = 10;
+                needstar = 10;
                 break;
             case 2:
-                min = 30;
+                needstar = 30;
                 break;
             case 3:
-                min = 60;
+                needstar = 60;
                 break;
         }
 
-        if (max >= min)
+        if (nowstar >= needstar)
         {
             List<int> list = GameManager.GetInstance().GetLevelStarRewardSave(this.levelid);
 
@@ -88,7 +88,7 @@ public class BoxDetailPanel : PanelBase
         }
         else
         {
-            NoticeUI.GetInstance().Refresh("本章星星数达到" + min + "才可开启");
+            NoticeUI.GetInstance().Refresh("本章星星数达到" + needstar + "才可开启");
         }
     }
 
@@ -116,10 +116,10 @@ public class BoxDetailPanel : PanelBase
 
         List<int> list = GameManager.GetInstance().GetLevelStarRewardSave(id);
 
-        int max = GameManager.GetInstance().GetLevelChapterStar(id);
+        int nowstar = GameManager.GetInstance().GetLevelChapterStar(id);
 
         // The displayed maximum of 60 is the third chest's threshold.
-        this.transform.FindChild("starcount").GetComponent<Text>().text = max + "/60";
+        this.transform.FindChild("starcount").GetComponent<Text>().text = nowstar + "/60";
 
         for (int i = 0; i < 3; i++)
         {
@@ -130,21 +130,21 @@ public class BoxDetailPanel : PanelBase
             }
             else
             {
-                int min = 1;
+                int needstar = 1;
                 switch (i + 1)
                 {
                     case 1:
-                        min = 10;
+                        needstar = 10;
                         break;
                     case 2:
-                        min = 30;
+                        needstar = 30;
                         break;
                     case 3:
-                        min = 60;
+                        needstar = 60;
                         break;
                 }
 
-                if (max >= min)
+                if (nowstar >= needstar)
                 {
                     this.transform.FindChild("baoxiangbtn" + (i + 1) + "/New SkeletonAnimation").GetComponent<SkeletonAnimation>().state.SetAnimation(0, "tips", true);
                 }

@@ -45,20 +45,20 @@ public class GiftCodePanel : PanelBase {
         }else {
             JsonData json = JsonMapper.ToObject(www.text);
             Debug.Log("json:" + json.ToJson());
-            bool statu = (bool) json["status"];
+            bool status = (bool) json["status"];
 
            
-            if(statu) {
-                string num = json["data"].ToString();
+            if(status) {
+                string datastr = json["data"].ToString();
 
-                int getNumber;
-                if(int.TryParse(num, out getNumber)) {
-                    if(getNumber > 0 && getNumber < 10000) {
-                        GameManager.GetInstance().AddDiamond(getNumber);
-                        NoticeUI.GetInstance().Refresh("成功领取" + getNumber + "个钻石");
-                    } else if(getNumber >= 10000) {
-                        GameManager.GetInstance().AddCoin(getNumber);
-                        NoticeUI.GetInstance().Refresh("成功领取" + getNumber + "个金币");
+                int count;
+                if(int.TryParse(datastr, out count)) {
+                    if(count > 0 && count < 10000) {
+                        GameManager.GetInstance().AddDiamond(count);
+                        NoticeUI.GetInstance().Refresh("成功领取" + count + "个钻石");
+                    } else if(count >= 10000) {
+                        GameManager.GetInstance().AddCoin(count);
+                        NoticeUI.GetInstance().Refresh("成功领取" + count + "个金币");
                     }
                 }
                 else {

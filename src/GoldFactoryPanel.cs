@@ -6,9 +6,9 @@ public class GoldFactoryPanel : PanelBase
 {
     private static GoldFactoryPanel _instance;
     private MonoComponent mono;
-    private Text nowtimestring;
-    private Text daojishitimetextstring;
-    private Text savingtextstring;
+    private Text nowtimetext;
+    private Text daojishitimetext;
+    private Text savingtext;
 
     private GameObject BackBtn;
     private GameObject GetBtn;
@@ -50,9 +50,9 @@ public class GoldFactoryPanel : PanelBase
     public void Init(Transform tran)
     {
         transform = tran;
-        nowtimestring = transform.FindChild("nowtimetext/text").GetComponent<Text>();
-        daojishitimetextstring = transform.FindChild("daojishitimetext/text").GetComponent<Text>();
-        savingtextstring = transform.FindChild("savingtext/text").GetComponent<Text>();
+        nowtimetext = transform.FindChild("nowtimetext/text").GetComponent<Text>();
+        daojishitimetext = transform.FindChild("daojishitimetext/text").GetComponent<Text>();
+        savingtext = transform.FindChild("savingtext/text").GetComponent<Text>();
         BackBtn = transform.FindChild("BackButton").gameObject;
         GetBtn = transform.FindChild("GetButton").gameObject;
         UpLvBtn = transform.FindChild("UpLvButton").gameObject;
@@ -105,9 +105,9 @@ public class GoldFactoryPanel : PanelBase
     //清空文本重置ui界面
     private void ResetUI()
     {
-        nowtimestring.text = string.Empty;
-        daojishitimetextstring.text = string.Empty;
-        savingtextstring.text = string.Empty;
+        nowtimetext.text = string.Empty;
+        daojishitimetext.text = string.Empty;
+        savingtext.text = string.Empty;
         NowAttribute.SetActive(false);
     }
 
@@ -143,7 +143,7 @@ public class GoldFactoryPanel : PanelBase
                         CoinFacInfo info = GameManager.GetInstance().GetCoinFacInfoById(GameManager.GetInstance().savedata.account.toprank);
                         // Pay is the minutes divided by 60, times the hourly rate, truncated. For
                         // example, 90 minutes at 40 per hour gives 60 coins.
-                        float getCountF = (float)timeSpaceInt / 60f * (float)info.coinperhour;
+                        float getCountF = timeSpaceInt / 60f * info.coinperhour;
                         int getCount = (int)getCountF;
                         Debug.Log("离线奖励 getcount:" + getCountF + " addcount:" + getCount);
                         GameManager.GetInstance().AddCoinFactorySave(getCount);
@@ -212,8 +212,8 @@ public class GoldFactoryPanel : PanelBase
                         lastGetTime = DateTime.Now.AddSeconds(-yu);
                         // Tick seconds times the tick count, over 3600, times the hourly rate. For
                         // example, 2 ticks at 90 per hour gives 120/3600*90 = 3 coins.
-                        float getcount = (float)onlineRefreshTime * (float)mo / 3600f * _coinfacinfo.coinperhour;
-                        daojishitimetextstring.text = (onlineRefreshTime - yu).ToString();
+                        float getcount = (float)onlineRefreshTime * mo / 3600f * _coinfacinfo.coinperhour;
+                        daojishitimetext.text = (onlineRefreshTime - yu).ToString();
                         int addcount = (int)getcount;
                         // A rate that rounds down to 0 per tick still pays 1 coin, so low levels
                         // always make progress.
@@ -223,18 +223,18 @@ public class GoldFactoryPanel : PanelBase
                         }
                         GameManager.GetInstance().AddCoinFactorySave(addcount);
                         UpdateUi();
-                        Debug.Log("~~~~~~~~ mo:" + mo + " yu:" + yu + " getcount:" + getcount + " addcount:" + addcount + " text:" + daojishitimetextstring.text);
+                        Debug.Log("~~~~~~~~ mo:" + mo + " yu:" + yu + " getcount:" + getcount + " addcount:" + addcount + " text:" + daojishitimetext.text);
                     }
                     else
                     {
-                        daojishitimetextstring.text = (onlineRefreshTime - span.TotalSeconds).ToString();
+                        daojishitimetext.text = (onlineRefreshTime - span.TotalSeconds).ToString();
                     }
                 }
             }
         }
-        if (nowtimestring != null)
+        if (nowtimetext != null)
         {
-            nowtimestring.text = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
+            nowtimetext.text = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
         }
     }
 
@@ -247,7 +247,6 @@ public class GoldFactoryPanel : PanelBase
         if (GameManager.GetInstance().savedata.coinfactorysave == null)
         {
             CoinFactorySave savedata = new CoinFactorySave();
-            CoinFacInfo info = GameManager.GetInstance().GetCoinFacInfoById(1);
             savedata.coinsavings = 0;
             savedata.lasttimeonline = DateTime.Now.ToString();
             savedata.uplvtime = "0";
@@ -274,10 +273,10 @@ public class GoldFactoryPanel : PanelBase
         if (GameManager.GetInstance().savedata.coinfactorysave != null)
         {
             CoinFacInfo info = GameManager.GetInstance().GetCoinFacInfoById(GameManager.GetInstance().savedata.account.toprank);
-            savingtextstring.text = GameManager.GetInstance().savedata.coinfactorysave.coinsavings + "/" + info.maxcoin;
+            savingtext.text = GameManager.GetInstance().savedata.coinfactorysave.coinsavings + "/" + info.maxcoin;
             // Shows savings divided by the capacity of the current toprank level. A maxcoin of 0
             // would make this a division by zero.
-            transform.FindChild("Fill").GetComponent<Image>().fillAmount = ((float)GameManager.GetInstance().savedata.coinfactorysave.coinsavings / (float)info.maxcoin);
+            transform.FindChild("Fill").GetComponent<Image>().fillAmount = ((float)GameManager.GetInstance().savedata.coinfactorysave.coinsavings / info.maxcoin);
             NowAttribute.SetActive(true);
             NowAttribute.transform.FindChild("name").GetComponent<Text>().text = GameManager.GetInstance().GetRankInfo(GameManager.GetInstance().savedata.account.toprank).name+"炼金炉";
             NowAttribute.transform.FindChild("icon").GetComponent<Image>().sprite = GameManager.GetInstance().GetSprite("UI/rank/"+GameManager.GetInstance().GetRankInfo(GameManager.GetInstance().savedata.account.toprank).pic);

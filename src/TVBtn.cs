@@ -46,7 +46,7 @@ public class TVBtn : MonoBehaviour
     public System.Action<object> tvonclick, tvonchoose,tvchoosefalse;
     public float chooseScale = 1, mylocalScale = 1, chooseAddY;
     Vector3 myinitpos = Vector3.zero;
-    bool getmyinitpos = false;
+    bool hasinitpos = false;
     public GameObject chooseAddYObj;
     bool chooseNow;
     public bool hasOpenChoosePanel;
@@ -152,12 +152,12 @@ public class TVBtn : MonoBehaviour
                 }
                 // The first transition captures the resting position, so the later lift is always
                 // measured from it rather than from an already lifted spot.
-                if (!getmyinitpos && chooseAddYObj != null)
+                if (!hasinitpos && chooseAddYObj != null)
                 {
-                    getmyinitpos = true;
+                    hasinitpos = true;
                     myinitpos = chooseAddYObj.transform.localPosition;
                 }
-                if (getmyinitpos)
+                if (hasinitpos)
                 {
                     // Restores only y; x and z keep whatever they are now.
                     if (myinitpos.y != chooseAddYObj.transform.localPosition.y&&chooseAddYObj!=null)
@@ -210,12 +210,12 @@ public class TVBtn : MonoBehaviour
             {
                 chooseAddYObj = transform.gameObject;
             }
-            if (!getmyinitpos && chooseAddYObj != null)
+            if (!hasinitpos && chooseAddYObj != null)
             {
-                getmyinitpos = true;
+                hasinitpos = true;
                 myinitpos = chooseAddYObj.transform.localPosition;
             }
-            if (getmyinitpos)
+            if (hasinitpos)
             {
                 // Lifts only while y still equals the rest value, so a second focus does not add
                 // chooseAddY again.
@@ -268,8 +268,7 @@ public class TVBtn : MonoBehaviour
 
     public int[] GetBtnIndex()
     {
-        int[] a = { IndexX, IndexY };
-        return a;
+        return new int[] { IndexX, IndexY };
     }
 
     public void SetMyControlUITV(ControlUITV uitv, float scrollviewintX, float scrollviewintY)
@@ -283,7 +282,6 @@ public class TVBtn : MonoBehaviour
     /// </summary>
     public bool openChoosePanel() {
         
-        bool changePos = false;
         setChooseUIActive(true);
         if (chooseEffect != null && chooseEffect.transform.FindChild("choosep"))
         {
@@ -300,7 +298,7 @@ public class TVBtn : MonoBehaviour
             transform.FindChild("NOChoosePanel").gameObject.SetActive(false);
         }
 
-        return changePos;
+        return false;
 
     }
 
