@@ -33,18 +33,18 @@ public class GameApplication : MonoBehaviour {
         if (UIControl.GetInstance().transform == null)
         {
            
-            GameObject Camera = Resources.Load("UI/Camera") as GameObject;
-            GameObject camera = GameObject.Instantiate(Camera) as GameObject;
+            GameObject cameraprefab = Resources.Load("UI/Camera") as GameObject;
+            GameObject camera = GameObject.Instantiate(cameraprefab) as GameObject;
 
-            GameObject ui = Resources.Load("UI/UI") as GameObject;
-          GameObject UI = GameObject.Instantiate(ui) as GameObject;
+            GameObject uiprefab = Resources.Load("UI/UI") as GameObject;
+          GameObject uiobj = GameObject.Instantiate(uiprefab) as GameObject;
 
-            UIControl.GetInstance().Init(UI.transform);
+            UIControl.GetInstance().Init(uiobj.transform);
             UIControl.GetInstance().transform.GetComponent<Canvas>().worldCamera = camera.GetComponent<Camera>();
 
 
-            GameObject Audio = Resources.Load("Audio") as GameObject;
-            GameObject Obj = GameObject.Instantiate(Audio) as GameObject;
+            GameObject audioprefab = Resources.Load("Audio") as GameObject;
+            GameObject.Instantiate(audioprefab);
 
 				BattlePanel.GetInstance().Show(false);
                 MainPanel.GetInstance().Show(true);

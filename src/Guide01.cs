@@ -24,7 +24,7 @@ public class Guide01 : MonoBehaviour
         UIControl.GetInstance().changeUI(this.transform.FindChild("1").gameObject);
         // Wires continueGuide on every numbered step until the first missing name, so a step
         // button can have both its own handler and continueGuide; the own handler was added first
-        // and runs first.
+        // and runs first, but step 6's is added after the loop and runs after continueGuide.
         for (int i = 0; i < 10; i++)
         {
             if (this.transform.FindChild((i + 1) + "") != null)

@@ -17,7 +17,7 @@ public class Guide03 : MonoBehaviour {
     // Use this for initialization
     void Start()
     {
-        this.transform.FindChild("5/btn").GetComponent<Button>().onClick.AddListener(OnClickBtn10);
+        this.transform.FindChild("5/btn").GetComponent<Button>().onClick.AddListener(OnClickBtn5);
         this.transform.FindChild("7/btn").GetComponent<Button>().onClick.AddListener(OnClickBtn7);
         this.transform.FindChild("8/btn").GetComponent<Button>().onClick.AddListener(OnClickBtn8);
         UIControl.GetInstance().changeUI(this.transform.FindChild("1").gameObject);
@@ -64,7 +64,7 @@ public class Guide03 : MonoBehaviour {
     /// <summary>
     /// 点击英雄
     /// </summary>
-    private void OnClickBtn10()
+    private void OnClickBtn5()
     {
         if ((currenttalk == null) || (currenttalk.over))
         {

@@ -12,7 +12,7 @@ using UnityEngine.UI;
 /// LoadName loads.
 /// </summary>
 public class Loading : MonoBehaviour {
-    private AsyncOperation Asyn;
+    private AsyncOperation loadOperation;
     /// <summary>
     /// Static so the caller can set the target before this scene starts. An empty value falls back
     /// to "battle".
@@ -108,22 +108,22 @@ public class Loading : MonoBehaviour {
         }
         yield return new WaitForFixedUpdate();
         
-        Asyn = Application.LoadLevelAsync(LoadName);
+        loadOperation = Application.LoadLevelAsync(LoadName);
         // With activation held back, the reported progress stops at 0.9. That is why the first
         // loop waits for 0.9 instead of 1.
-        Asyn.allowSceneActivation = false;
-        while (Asyn.progress < 0.9f)//0.9
+        loadOperation.allowSceneActivation = false;
+        while (loadOperation.progress < 0.9f)//0.9
         {
-            while (displayProgress < Asyn.progress)
+            while (displayProgress < loadOperation.progress)
             {
                 // The bar advances at most 0.015 per fixed step and never passes the real
                 // progress.
                 displayProgress += 0.015f;
-                if (displayProgress > Asyn.progress)
+                if (displayProgress > loadOperation.progress)
                 {
-                    displayProgress = Asyn.progress;
+                    displayProgress = loadOperation.progress;
                 }
-                slider.value = displayProgress / 1;
+                slider.value = displayProgress;
                 yield return new WaitForFixedUpdate();
             }
             yield return new WaitForFixedUpdate();
@@ -131,13 +131,13 @@ public class Loading : MonoBehaviour {
         // The last 0.9 to 1 is animated by hand: about 7 steps of 0.015.
         while (displayProgress<1)
         {
-            slider.value = displayProgress / 1;
+            slider.value = displayProgress;
             displayProgress += 0.015f;
             yield return new WaitForFixedUpdate();
         }
         slider.value = 1;
         // Holds the full bar for a second before allowing the scene to switch.
         yield return new WaitForSeconds(1);
-        Asyn.allowSceneActivation = true;
+        loadOperation.allowSceneActivation = true;
     }
 }
